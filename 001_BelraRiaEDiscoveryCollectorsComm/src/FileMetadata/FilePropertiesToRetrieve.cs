@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using BelraRia.EDiscovery.Common.Tools;
+using BelraRia.EDiscovery.Processors.Interface.Exceptions;
+
+namespace BelraRia.EDiscovery.Collectors.Common.FileMetadata
+{
+	/// <summary>
+	/// Data container to determine which metadata / properties of a (local) file need to be collected.
+	/// This helps to prevent unnecessary operations (which could fail if inaccessible; e.g. timestamps of external harddrive or a SQL instance, which can't connect remotely)
+	/// </summary>
+	public class FilePropertiesToRetrieve : IFilePropertiesToRetrieve
+	{
+		private readonly IDictionary<string, string> filePropertiesToRetrieve;
+
+		public FilePropertiesToRetrieve(IDictionary<string, string> filePropertiesToRetrieve)
+		{
+			this.filePropertiesToRetrieve = filePropertiesToRetrieve;
+		}
+
+		public bool RetrieveOriginalFolder => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Original Folder");
+		public bool RetrieveCreatedTimeStamp => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Created Timestamp");
+		public bool RetrieveModifiedTimeStamp => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Modified Timestamp");
+		public bool RetrieveAccessedTimeStamp => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Accessed Timestamp");
+		public bool RetrieveSize => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Size");
+		public bool RetrieveAttributes => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Attributes");
+	}
+}

@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using T4TS;
+
+namespace BelraRia.EDiscovery.Common.Contracts.Processing.Locations
+{
+    [TypeScriptInterface]
+    [DataContract]
+    public class NewLocationConfigurationDto
+    {
+        [DataMember]
+        public long CollectorId { get; set; }
+
+        [DataMember]
+        public string Custodian { get; set; }
+
+        [DataMember]
+        public string Source { get; set; }
+        
+        /// <summary>
+        /// Settings are sent as string key/value pairs.
+        /// </summary>
+        [DataMember]
+        public Dictionary<string, string> Settings { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace BelraRia.EDiscovery.Common.Processing.Filtering
+{
+	public class FilteringRuleException : Exception
+	{
+		public FilteringRuleException(string message) : base(message)
+		{
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
+
+namespace BelraRia.EDiscovery.Common.Tools.Xml
+{
+	public static class XDocumentExtensions
+	{
+		public static XElement GetOrCreate(this XElement node, params string[] pathElements)
+		{
+			Guard.Assert(node != null, "Null is unexpected");
+			XElement currentElement = node;
+
+			int i = 0;
+			for (; i < pathElements.Length; i++)
+			{
+				// Each name is searched among all descendants of the starting node, not just under
+				// the last match, so the matched chain may not be nested.
+				XElement foundElement = node.Descendants(pathElements[i]).FirstOrDefault();
+				if (foundElement == null)
+				{
+					break;
+				}
+				currentElement = foundElement;
+			}
+
+			// From the first name not found, the rest of the path is created as a nested chain
+			// under the last element found.
+			for (; i < pathElements.Length; i++)
+			{
+				XElement newNode = new XElement(pathElements[i]);
+				currentElement.Add(newNode);
+				currentElement = newNode;
+			}
+
+			return currentElement;
+		}
+	}
+}
