@@ -64,7 +64,7 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
             }
             // Every field value goes through the object converter below, so nested service types
             // become client types. A record whose Values is null would throw here.
-            return new Record(dto.Values.Select(ConvertFromDto).ToArray(), dto.IsVirtual, dto.ReasonIsVirtual, dto.IsMatched)
+            return new Record(dto.Values.Select(ConvertFromDto).ToArray(), dto.IsVirtual, (ReasonIsVirtual?)dto.ReasonIsVirtual, dto.IsMatched)
             {
                 ViewsDownloadLinks = dto.ViewsDownloadLinks
             };
@@ -122,7 +122,7 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
             return new ProductionBriefInfo(
                 dto.Name,
                 dto.Id,
-                dto.State);
+                (ReviewProductionState)dto.State);
         }
 
         /// <summary>

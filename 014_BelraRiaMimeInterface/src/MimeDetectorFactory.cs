@@ -16,10 +16,8 @@ namespace BelraRia.Mime.Interface
         public void Initialize()
         {
             if (initialized) throw new InvalidOperationException("Instance already initialized");
-            // The flag is set before DoInitialize runs, so if DoInitialize throws, the instance
-            // still counts as initialised and a second Initialize call throws.
-            initialized = true;
             DoInitialize();
+            initialized = true;
         }
 
         public IMimeDetector CreateDetector()
@@ -30,10 +28,9 @@ namespace BelraRia.Mime.Interface
 
         public void Release()
         {
-            // Release does not clear the flag, so CreateDetector still passes the check after
-            // Release.
             AssureInitialized();
             DoRelease();
+            initialized = false;
         }
 
         protected void AssureInitialized()
