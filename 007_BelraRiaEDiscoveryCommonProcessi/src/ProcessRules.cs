@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using BelraRia.EDiscovery.Common.Tools;
+using BelraRia.EDiscovery.Common.Tools.Extensions;
 using BelraRia.EDiscovery.Processors.Interface;
 
 namespace BelraRia.EDiscovery.Common.Processing

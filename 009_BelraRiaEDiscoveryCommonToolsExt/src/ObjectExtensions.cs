@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace BelraRia.EDiscovery.Common.Tools.Extensions
@@ -74,8 +75,6 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
                 return (obj1 as IEnumerable).ItemsEqual(obj2 as IEnumerable, LambdaComparer.Create((a, b) => SmartEquals(a, b)));
             }
 
-            // SmartGetHashCode drops the seconds. Two values 30 seconds apart but in different
-            // minutes are equal here, yet hash differently.
             if (obj1 is DateTime && obj2 is DateTime)
             {
                 //less than 60 seconds apart
@@ -102,11 +101,19 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
                     return false;
                 }
 
-                // The second value is converted into the first value's type using the current UI
-                // culture. For example an Int64 of 5 compared with an Int32 of 5 becomes an Int32
-                // of 5, so they are equal. ChangeType can throw when the value does not fit.
-                object converted = System.Convert.ChangeType(obj2, type1, CultureInfo.CurrentUICulture);
-                return Object.Equals(obj1, converted);
+                // Each value is converted into the other's type using the current UI culture, and
+                // both must match, so the result does not depend on the argument order. For example
+                // an Int64 of 5 and an Int32 of 5 are equal, while 6L and 5.5 are not (5.5 rounds
+                // to 6L, but 6L is not 5.5). A value that does not convert or fit is not equal.
+                try
+                {
+                    return Object.Equals(obj1, System.Convert.ChangeType(obj2, type1, CultureInfo.CurrentUICulture))
+                        && Object.Equals(obj2, System.Convert.ChangeType(obj1, type2, CultureInfo.CurrentUICulture));
+                }
+                catch (Exception ex) when (ex is InvalidCastException || ex is OverflowException)
+                {
+                    return false;
+                }
             }
 
             // Values of the same type that failed Object.Equals, and mixes of reference types, end
@@ -121,7 +128,8 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
         /// <returns></returns>
         public static int SmartGetHashCode(object obj1)
         {
-            if (obj1 == null)
+            // Blank strings equal null, so they share its hash.
+            if (IsNullOrWhiteSpaceString(obj1))
             {
                 return 0;
             }
@@ -142,10 +150,9 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
 
             if (obj1 is DateTime)
             {
-                //seconds are ignored
-                var date = ((DateTime)obj1);
-                // Truncating to the minute keeps values inside the same minute on one hash.
-                return (new DateTime(date.Year, date.Month, date.Day, date.Hour, date.Minute, 0)).GetHashCode();
+                // Dates less than a minute apart are equal, and such steps chain across any
+                // minute boundary, so every date gets the same hash.
+                return typeof(DateTime).GetHashCode();
             }
 
             return obj1.GetHashCode();
@@ -187,6 +194,175 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
             }
 
             return false;
+        }
+
+        public static TTarget Convert<TTarget, TSource>(this TSource source, Func<TSource, TTarget> convertFunc)
+        {
+            return convertFunc(source);
+        }
+
+        /// <summary>
+        /// Converts the specified object to an IEnumerable equipped with the object as single entry.
+        /// <para>If the object is null, an empty IEnumerable is returned.</para>
+        /// <para>This method can be chained for creating more complex IEnumerables</para>
+        /// </summary>
+        /// <typeparam name="T">The type of the enumerable</typeparam>
+        /// <param name="obj">The object to convert in an Enumerable</param>
+        /// <returns></returns>
+        public static IEnumerable<T> SingleAsEnumerable<T>(this T obj)
+        {
+            // The null check keeps null out of the sequence, so a null input gives an empty
+            // sequence rather than one with a single null entry.
+            return obj != null ? new[] { obj } : Enumerable.Empty<T>();
+        }
+
+        public static ICollection<T> SingleAsCollection<T>(this T obj)
+        {
+            // The returned array is fixed-size, so calling Add or Remove on this collection
+            // throws.
+            return obj != null ? new[] { obj } : new T[] { };
+        }
+
+        /// <summary>
+        /// PERF: Converts an object into an T-Array just containing the input objects
+        /// This is a very fast version of .Enumerable.Repeat(item).ToArray()
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        public static T[] AsArray<T>(this T obj)
+        {
+            // Unlike SingleAsEnumerable, a null input is wrapped as a single null entry here.
+            return new[] { obj };
+        }
+
+        public static List<T> AsList<T>(this T obj)
+        {
+            // The initial capacity of 4 leaves room for a few Adds before the list has to grow.
+            return new List<T>(4) { obj };
+        }
+
+        /// <summary>
+        /// Converts an object into an iterator. This is similar to AsEnumerable, except that for null 
+        /// values the iterator is empty rather than containing the empty value.
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        /// <remarks>Methods like Concat which expect a non-empty enumerable as single value fail if
+        /// you create IEnumerable for a null value. You can then instead use Yield which
+        /// doesn't return the null value as a single value that Concat needs as input</remarks>
+        public static IEnumerable<T> Yield<T>(this T obj)
+        {
+            if (obj == null)
+            {
+                yield break;
+            }
+            yield return obj;
+        }
+
+        /// <summary>
+        /// Uses  simple reflection to map a base type as interherited type.
+        /// </summary>
+
+        public static T MapToDerived<T, TBase>(this TBase baseObject) where T : TBase, new()
+        {
+            // Only the properties declared on TBase are copied. Properties that exist only on the
+            // derived type keep the values set by their constructor.
+            Type type = typeof(TBase);
+            T derived = new T();
+            foreach (PropertyInfo propertyInfo in type.GetProperties())
+            {
+                // This throws if any public property of TBase has no setter, or no getter.
+                propertyInfo.SetValue(derived, propertyInfo.GetValue(baseObject, null), null);
+            }
+            return derived;
+        }
+
+        /// <summary>
+        /// Returns an empty array [] if null
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        public static T[] NullSafe<T>(this T[] obj)
+        {
+            return obj ?? Array.Empty<T>();
+        }
+
+        /// <summary>
+        /// Returns an empty list [] if null
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        public static IList<T> NullSafe<T>(this IList<T> obj)
+        {
+            // The empty array returned here is read-only through IList, so an Add call on it
+            // throws NotSupportedException.
+            return obj ?? Array.Empty<T>();
+        }
+
+        /// <summary>
+        /// Returns an empty list [] if null
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        public static ICollection<T> NullSafe<T>(this ICollection<T> obj)
+        {
+            return obj ?? Array.Empty<T>();
+        }
+
+        /// <summary>
+        /// NULL safe extension for IEnumerable
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        public static IEnumerable<T> NullSafe<T>(this IEnumerable<T> obj)
+        {
+            return obj ?? Enumerable.Empty<T>();
+        }
+
+        /// <summary>
+        /// NULL safe extension 
+        /// This extension returns defaultValue if obj is NULL
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="obj"></param>
+        /// <param name="defaultValue">The default value.</param>
+        /// <returns></returns>
+        /// <exception cref="System.ArgumentNullException">defaultValue</exception>
+
+        public static T NullSafe<T>(this T obj, T defaultValue)
+        {
+            // A null default would make the fallback pointless, so it is rejected even when obj
+            // itself is not null.
+            if (defaultValue == null)
+            {
+                throw new ArgumentNullException(nameof(defaultValue));
+            }
+
+            if (obj == null)
+            {
+                return defaultValue;
+            }
+
+            return obj;
+        }
+
+        /// <summary>
+        /// NULL safe extension for Object
+        /// This extension creates new object using Activator.CreateInstance if obj is NULL
+        /// </summary>
+        /// <typeparam name="T">Type of object</typeparam>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        public static T NullSafe<T>(this T obj) where T : new()
+        {
+            // For value types obj is never null, so the value is returned unchanged.
+            return obj == null ? Activator.CreateInstance<T>() : obj;
         }
     }
 }

@@ -95,9 +95,9 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
         /// <returns>The value of inherited types</returns>
         public static IEnumerable<PropertyInfo> GetPropertiesOfType<T>(this object sourceObject)
         {
-            // The filter keeps properties whose declared type can hold a T, so a property of type
-            // object matches for any T.
-            return sourceObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.PropertyType.IsAssignableFrom(typeof(T)));
+            // The filter keeps properties whose declared type is T or derives from it, so each
+            // value can be cast to T.
+            return sourceObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => typeof(T).IsAssignableFrom(p.PropertyType));
         }
 
         /// <summary>Gets all properties of inherited type</summary>
@@ -106,7 +106,6 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
         /// <returns>The value of inherited types</returns>
         public static IEnumerable<T> GetPropertiesValueOfType<T>(this object sourceObject)
         {
-            // Cast throws if one of those properties holds a value that is not a T.
             return sourceObject.GetPropertiesOfType<T>().Select(p => p.GetValue(sourceObject, new object[] { })).Cast<T>();
         }
     }

@@ -18,26 +18,18 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
         {
             // A new word begins at each upper-case letter. For example "MyHTTPValue" becomes "My H
             // T T P Value".
-            List<StringBuilder> words = new List<StringBuilder>();
-
             StringBuilder currentWord = new StringBuilder();
+            // Text before the first capital letter is the first word, so "camelCase" gives
+            // "camel Case".
+            List<StringBuilder> words = new List<StringBuilder> { currentWord };
             foreach (var letter in camelHumpsString)
             {
-                if (char.IsUpper(letter))
+                if (char.IsUpper(letter) && currentWord.Length > 0)
                 {
                     currentWord = new StringBuilder();
-                    // Any text before the first capital letter is dropped, so "camelCase" gives
-                    // just "Case".
                     words.Add(currentWord);
                 }
                 currentWord.Append(letter);
-            }
-
-            // Input with no upper-case letters never starts a word, so the whole text is added as
-            // one.
-            if (words.Count == 0)
-            {
-                words.Add(currentWord);
             }
 
             return string.Join(" ", words);
@@ -90,7 +82,7 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
             {
                 throw new ArgumentNullException(nameof(s));
             }
-            // An empty string is rejected before the work starts; a string of only punctuation is
+            // An empty string is rejected before the work starts; a string of only symbols is
             // caught later by the whitespace check.
             if (s == string.Empty)
             {
@@ -115,7 +107,9 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
                 // UppercaseLetter
                 // DecimalDigitNumber
                 // SpaceSeparator
-                if (cat == UnicodeCategory.LowercaseLetter || cat == UnicodeCategory.UppercaseLetter || cat == UnicodeCategory.DecimalDigitNumber || cat == UnicodeCategory.SpaceSeparator)
+                // NonSpacingMark (the decomposed accents)
+                // punctuation
+                if (cat == UnicodeCategory.LowercaseLetter || cat == UnicodeCategory.UppercaseLetter || cat == UnicodeCategory.DecimalDigitNumber || cat == UnicodeCategory.SpaceSeparator || cat == UnicodeCategory.NonSpacingMark || char.IsPunctuation(c))
                 {
                     sb.Append(c);
                 }
@@ -127,7 +121,7 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
 
             // Trimming removes separators at the ends, so the identifier never starts or ends with
             // an underscore.
-            identifier = sb.ToString().Trim();
+            identifier = sb.ToString().Normalize(NormalizationForm.FormC).Trim();
 
             if (identifier.IsNullOrWhiteSpace())
             {
@@ -355,11 +349,10 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
                 hex = hex.Substring(2);
             }
             int bytesCount = hex.Length;
-            // An odd length drops the last digit, because the loop would otherwise throw when
-            // reading past the end.
+            // An odd length drops the last digit, so the loop never reads past the end.
             byte[] buffer = new byte[bytesCount / 2];
             // For input "0x0A1B", the prefix is removed and the result is { 0x0A, 0x1B }.
-            for (int i = 0; i < bytesCount; i += 2)
+            for (int i = 0; i + 1 < bytesCount; i += 2)
             {
                 buffer[i / 2] = Convert.ToByte(hex.Substring(i, 2), 16);
             }
@@ -378,12 +371,12 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
                 return new byte[] { };
             }
 
-            s = s.Trim();
+            s = s.Trim().ToUpperInvariant();
             // After trimming, an odd length leaves the last character unused.
             byte[] bytes = new byte[s.Length / 2];
             for (int i = 0; i < bytes.Length; i++)
             {
-                // Only the digits 0-9 and the letters A-F are mapped. Lower-case letters and other
+                // Only the digits 0-9 and the letters A-F (upper-cased above) are mapped. Other
                 // characters keep their raw character codes, with no error raised.
                 int h = s[i * 2];
                 int l = s[i * 2 + 1];
