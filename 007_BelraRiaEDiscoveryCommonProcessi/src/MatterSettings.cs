@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
 
-using BelraRia.EDiscovery.Common.Contracts.Portable.Extensions;
 using BelraRia.EDiscovery.Common.Tools;
 using BelraRia.EDiscovery.Common.Tools.Extensions;
 

@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using T4TS;
 using BelraRia.EDiscovery.Common.Contracts.Common;
-using BelraRia.EDiscovery.Common.Contracts.Security;
 
 namespace BelraRia.EDiscovery.Common.Contracts.Audit
 {

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using T4TS;
-using BelraRia.EDiscovery.Common.Contracts.Search.Document;
 
 namespace BelraRia.EDiscovery.Common.Contracts.Common
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using BelraRia.EDiscovery.Common.Contracts.Common.JobProcessing;
 
 namespace BelraRia.EDiscovery.Common.Contracts.Processing
 {
@@ -65,7 +64,7 @@ namespace BelraRia.EDiscovery.Common.Contracts.Processing
     /// <summary>
     /// Return value for created action
     /// </summary>
-    public enum CheckExistenceResult
+    public enum CheckExistenceStatus
     {
         /// <summary>
         /// Completely equal document with identified SourceID = 0 was founded.

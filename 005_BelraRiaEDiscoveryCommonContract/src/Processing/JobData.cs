@@ -17,6 +17,7 @@ namespace BelraRia.EDiscovery.Common.Contracts.Processing
         /// <summary>
         /// Indicates whether job corresponding to current object exists in DB or not.
         /// </summary>
+        [DataMember]
         public bool IsJobExists { get; private set; }
 
         /// <summary>
@@ -135,8 +136,6 @@ namespace BelraRia.EDiscovery.Common.Contracts.Processing
         /// </summary>
         private JobData()
         {
-            // IsJobExists has no DataMember, so a deserialized copy always reads false, even for a
-            // real job.
             IsJobExists = false;
         }
 

@@ -38,9 +38,7 @@ namespace BelraRia.EDiscovery.Common.Contracts.Processing
         [DataMember]
         public Guid LocationGuid { get; private set; }
 
-        /// <summary>
-        /// Has neither a DataMember nor a setter, so it is always null after deserialization.
-        /// </summary>
-        public Guid? ExternalLocationGuid { get; }
+        [DataMember]
+        public Guid? ExternalLocationGuid { get; private set; }
     }
 }

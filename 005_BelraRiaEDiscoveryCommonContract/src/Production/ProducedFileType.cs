@@ -30,6 +30,11 @@ namespace BelraRia.EDiscovery.Common.Contracts.Production
         /// <summary>
         /// Extracted text file.
         /// </summary>
-        Text = 4
+        Text = 4,
+
+        /// <summary>
+        /// Document rendered as a picture.
+        /// </summary>
+        AsPicture = 5
     }
 }

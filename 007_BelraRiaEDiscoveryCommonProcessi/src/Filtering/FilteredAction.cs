@@ -1,5 +1,4 @@
 using BelraRia.EDiscovery.Common.Contracts.Common;
-using BelraRia.EDiscovery.Common.Contracts.Dispatching;
 
 namespace BelraRia.EDiscovery.Common.Processing.Filtering
 {

@@ -1,4 +1,3 @@
-using BelraRia.EDiscovery.Common.Contracts.Security;
 using BelraRia.EDiscovery.Common.Processing.JobComparing;
 
 namespace BelraRia.EDiscovery.Common.Processing.Security

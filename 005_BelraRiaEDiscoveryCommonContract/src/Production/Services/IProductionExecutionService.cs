@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using BelraRia.EDiscovery.Common.Contracts.Common;
-using BelraRia.EDiscovery.Common.Contracts.Person;
 using BelraRia.EDiscovery.Common.Contracts.Review;
 
 namespace BelraRia.EDiscovery.Common.Contracts.Production.Services

@@ -86,9 +86,8 @@ namespace BelraRia.EDiscovery.Review.Shared.Contracts.Common
                 return false;
             }
 
-            // Equal exactly when the packed ARGB values match, because ToString is a one-to-one
-            // hex form of that value.
-            return GetHashCode() == dto.GetHashCode();
+            // Equal exactly when the packed ARGB values match.
+            return ToArgb() == dto.ToArgb();
         }
     }
 }
