@@ -14,12 +14,12 @@ namespace BelraRia.EDiscovery.Common.Dataflow
 		}
 
 		/// <summary>
-		/// Capacity 1 with up to the given number of workers, so the buffer holds at most one
+		/// Capacity one more than the given number of workers, so the buffer holds at most one
 		/// waiting item.
 		/// </summary>
 		public static ExecutionDataflowBlockOptions SingleConcurrent(int concurrency, CancellationToken token)
 		{
-			return new ExecutionDataflowBlockOptions { MaxDegreeOfParallelism = concurrency, BoundedCapacity = 1, CancellationToken = token };
+			return new ExecutionDataflowBlockOptions { MaxDegreeOfParallelism = concurrency, BoundedCapacity = concurrency + 1, CancellationToken = token };
 		}
 
 		public static GroupingDataflowBlockOptions Single(CancellationToken token)

@@ -39,11 +39,10 @@ namespace BelraRia.EDiscovery.Common.Dataflow
 		readonly ActionBlock<PipelineAction> actionsBlock;
 
 		/// <summary>
-		/// Set only while the queue's own worker runs an action, so each thread sees whether it is
+		/// Set only while this queue's own worker runs an action, so a caller sees whether it is
 		/// that worker.
 		/// </summary>
-		[ThreadStatic]
-		static long executionThreadId;
+		long executionThreadId;
 
 		public ActionsQueue(CancellationToken token)
 		{
@@ -65,8 +64,9 @@ namespace BelraRia.EDiscovery.Common.Dataflow
 			}
 			else
 			{
-				// Blocks while ten actions are already queued.
-				actionsBlock.SendAsync(action).Wait();
+				// Blocks while ten actions are already queued; a cancelled queue refuses the action.
+				if (!actionsBlock.SendAsync(action).Result)
+					throw new OperationCanceledException("The actions queue has been cancelled");
 			}
 			action.Wait();
 		}

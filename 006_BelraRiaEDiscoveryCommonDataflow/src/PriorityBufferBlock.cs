@@ -142,17 +142,22 @@ namespace BelraRia.EDiscovery.Common.Dataflow
 
 		public void Complete()
 		{
-			// The target is completed before the pump drains the queues, so any item sent after
-			// this point can be refused.
-			targetBlock.Complete();
-			CompletionTask.Start();
 			lock (completionStartedWaitHandle)
+			{
+				if (completionStartedWaitHandle.IsSet)
+					return;
 				completionStartedWaitHandle.Set();
+			}
+			CompletionTask.Start();
+			// The target is completed only once the pump (completionTasks[1]) has drained the
+			// queues, so every queued item is still delivered.
+			completionTasks[1].ContinueWith(_ => targetBlock.Complete());
 		}
 
 		public void Fault(Exception exception)
 		{
 			targetBlock.Fault(exception);
+			Complete();
 		}
 
 		public Task Completion

@@ -36,7 +36,9 @@ namespace BelraRia.EDiscovery.Common.Dataflow
 
 		public void Fault(Exception exception)
 		{
-			throw exception;
+			((IDataflowBlock)actionBlock).Fault(exception);
+			foreach (var block in completionPropogationBlocks)
+				block.Fault(exception);
 		}
 
 		/// <summary>
