@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Diagnostics.Contracts;
 using System.Reflection;
+using System.Runtime.Remoting;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.ServiceModel;
@@ -56,10 +57,10 @@ namespace BelraRia.EDiscovery.Common.Workflow {
 		public static T IfAnyForeverExcept<TException, T>(Func<T> func, CancellationToken token) where TException : Exception {
 			// Retries everything except TException, whether thrown directly or carried as the
 			// detail type of a WCF FaultException<ExceptionDetail>.
-			return RetryIfExpectedException<Exception, T>(func, int.MaxValue, TimeSpan.MaxValue, token, DefaultRetryOptions, null, IsNotTypeOf<TException>);
+			return RetryIfExpectedException<Exception, T>(func, int.MaxValue, TimeSpan.MaxValue, token, Options(DefaultRetryOptions.StartRetryDelay, DefaultRetryOptions.MaxRetryDelay, null, RetryPredicateTraverseOptions.RetryIfAll, token), null, IsNotTypeOf<TException>);
 		}
 		public static void IfAnyForeverExcept<TException>(Action action, CancellationToken token) where TException : Exception {
-			RetryIfExpectedException<Exception, int>(action.ToFunction(), int.MaxValue, TimeSpan.MaxValue, token, DefaultRetryOptions, null, IsNotTypeOf<TException>);
+			IfAnyForeverExcept<TException, int>(action.ToFunction(), token);
 		}
 		public static void IfAny(Action action, CancellationToken token, int retryCount, TimeSpan timeout, Action<Exception, int> attemptFailedAction = null) {
 			RetryIfExpectedException<Exception, int>(action.ToFunction(), retryCount, timeout, token, DefaultRetryOptions, attemptFailedAction);
@@ -163,9 +164,7 @@ namespace BelraRia.EDiscovery.Common.Workflow {
 			// hold for the whole inner-exception chain; an explicitly set None or RetryIfAll from
 			// the caller passes through unchanged.
 			var ro = retryOptions.TraverseInnerExceptions == DefaultRetryOptions.TraverseInnerExceptions ? RetryPredicateTraverseOptions.RetryIfAll : retryOptions.TraverseInnerExceptions;
-			// Options rebuilds from the defaults, so ThrowIfInTransaction always comes back as
-			// true here whatever the caller passed.
-			retryOptions = Options(retryOptions.StartRetryDelay, retryOptions.MaxRetryDelay, retryOptions.Description, ro, retryOptions.Token);
+			retryOptions = Options(retryOptions.StartRetryDelay, retryOptions.MaxRetryDelay, retryOptions.Description, ro, retryOptions.Token, retryOptions.ThrowIfInTransaction);
 			RetryIfExpectedException<Exception, int>(action.ToFunction(), retryCount, TimeSpan.MaxValue, retryOptions.Token, retryOptions, attemptFailedAction, retryPredicate);
 		}
 
@@ -364,19 +363,20 @@ namespace BelraRia.EDiscovery.Common.Workflow {
 
 		public static IRetryOptions Options(TimeSpan startRetryDelay, TimeSpan maxRetryDelay, string description) {
 			var result = DefaultRetryOptions.Clone();
-			result.StartRetryDelay = startRetryDelay;
 			result.MaxRetryDelay = maxRetryDelay;
+			result.StartRetryDelay = startRetryDelay;
 			result.Description = description;
 			return result;
 		}
 
-		public static IRetryOptions Options(TimeSpan startRetryDelay, TimeSpan maxRetryDelay, string description, RetryPredicateTraverseOptions retryPredicateTraverseOption, CancellationToken token) {
+		public static IRetryOptions Options(TimeSpan startRetryDelay, TimeSpan maxRetryDelay, string description, RetryPredicateTraverseOptions retryPredicateTraverseOption, CancellationToken token, bool throwIfInTransaction = true) {
 			var result = DefaultRetryOptions.Clone();
-			result.StartRetryDelay = startRetryDelay;
 			result.MaxRetryDelay = maxRetryDelay;
+			result.StartRetryDelay = startRetryDelay;
 			result.Description = description;
 			result.TraverseInnerExceptions = retryPredicateTraverseOption;
 			result.Token = token;
+			result.ThrowIfInTransaction = throwIfInTransaction;
 			return result;
 		}
 		private class RetryOptions : IRetryOptions {
@@ -428,7 +428,8 @@ namespace BelraRia.EDiscovery.Common.Workflow {
 		public enum RetryPredicateTraverseOptions {
 			None,
 			RetryIfAny,
-			RetryIfAll
+			RetryIfAll,
+			TopLevelOnly = None, WithExceptionOrAnyInnerException = RetryIfAny, WithExceptionAndAllInnerExceptions = RetryIfAll
 		}
 		public interface IRetryOptions {
 			TimeSpan StartRetryDelay {
@@ -454,7 +455,7 @@ namespace BelraRia.EDiscovery.Common.Workflow {
 			if(service == null) {
 				throw new ArgumentNullException(nameof(service));
 			}
-			return (T)new ProxyProvider(service, retryCount, retryDelay, token).GetTransparentProxy();
+			return (T)new ProxyProvider(service, typeof(T), retryCount, retryDelay, token).GetTransparentProxy();
 		}
 
 		private class ProxyProvider : RealProxy, IDisposable, IRemotingTypeInfo {
@@ -473,8 +474,8 @@ namespace BelraRia.EDiscovery.Common.Workflow {
 				}
 			}
 
-			public ProxyProvider(object implementation, int retryCount, TimeSpan retryDelay, CancellationToken token)
-				: base(implementation.GetType()) {
+			public ProxyProvider(object implementation, Type proxiedType, int retryCount, TimeSpan retryDelay, CancellationToken token)
+				: base(proxiedType) {
 				this.implementation = implementation;
 				this.retryCount = retryCount;
 				if(retryCount <= 0) {
@@ -501,7 +502,7 @@ namespace BelraRia.EDiscovery.Common.Workflow {
 			public bool CanCastTo(Type fromType, object o) {
 				// Casting to IDisposable is allowed even when the implementation is not
 				// disposable, so callers can always dispose the proxy.
-				return implementation.GetType().IsAssignableFrom(fromType) || typeof(IDisposable).IsAssignableFrom(fromType);
+				return fromType.IsAssignableFrom(implementation.GetType()) || fromType.IsAssignableFrom(typeof(IDisposable));
 			}
 
 			public override IMessage Invoke(IMessage call) {

@@ -23,7 +23,7 @@ namespace BelraRia.EDiscovery.Common.Workflow.FluentRetry
                     config.MaxAttemptsCount,
                     config.Timeout,
                     config.CancellationToken,
-                    Retry.Options(config.StartRetryDelay, config.MaxRetryDelay, config.Description, config.TraverseInnerExceptions, System.Threading.CancellationToken.None),
+                    Retry.Options(config.StartRetryDelay, config.MaxRetryDelay, config.Description, config.TraverseInnerExceptions, System.Threading.CancellationToken.None, config.ThrowIfInTransaction),
                     config.FailedAttemptHandler,
                     retryPredicateCompiled,
                     config.FailedRetryHandler
