@@ -18,9 +18,9 @@ namespace BelraRia.LargePaths
         private static string TrimEnd(string path)
         {
             // The loop stops at a drive root so that "C:\\\" trims to "C:\" rather than "C:",
-            // which would mean the current directory on that drive.
+            // which would mean the current directory on that drive, and at the root "/", alone or prefixed.
             while ((path.EndsWith(Path.DirectorySeparatorChar.ToString()) || path.EndsWith(Path.DirectorySeparatorChar.ToString()))
-                && !path.EndsWith(@":\"))
+                && !path.EndsWith(@":\") && path != "/" && path != LongPathPrefix + "/")
             {
                 path = path.Substring(0, path.Length - 1);
             }
@@ -49,6 +49,8 @@ namespace BelraRia.LargePaths
             {
                 return UncLongPathPrefix + path.Substring(UncPathPrefix.Length, path.Length - UncPathPrefix.Length);
             }
+            // The prefix only takes a full path, so a relative one is made full first.
+            if (!Path.IsPathRooted(path)) path = Path.GetFullPath(path);
             return LongPathPrefix + path;
         }
 

@@ -112,15 +112,11 @@ namespace BelraRia.LargePaths
 		{
 			// Works on the normal form so that drive roots can be recognised by their ":\" ending.
 			path = LargePathConverter.ToNormalPath(path);
-			// For a root such as "C:\" there is no parent, so null is returned.
-			if (path.EndsWith(@":\")) return null; //Root-directory only
+			// For a root such as "C:\" or "/" there is no parent, so null is returned.
+			if (path.EndsWith(@":\") || path == "/") return null; //Root-directory only
 			string parent = path.Substring(0, path.LastIndexOfAny(new char[] { '/', '\\' }));
-			// "C:" alone is drive-relative, so the backslash is put back to give the root "C:\".
-			if (parent.EndsWith(":")) parent = parent + @"\";
-			// A last separator at index 2 or lower means the parent is a drive root. For example,
-			// with "C:\a" the parent "C:\" has its slash at index 2, so null is returned instead
-			// of the root.
-			if (LargePathConverter.ToNormalPath(parent).LastIndexOfAny(new char[] { '/', '\\' }) < 2) return null; // No parent directory anymore
+			// "C:" alone is drive-relative, so the separator is put back to give the root "C:\" (or "/").
+			if (parent.EndsWith(":") || parent.Length == 0) parent = parent + Path.DirectorySeparatorChar;
 			return new LargePathDirectoryInfo(LargePathConverter.ToNormalPath(parent));
 		}
 
@@ -190,13 +186,16 @@ namespace BelraRia.LargePaths
 
 		/// <summary>
 		/// The same as the two-argument overload, but with AllDirectories the search recurses into
-		/// every match. The same pattern is applied at each level, so a directory that does not
-		/// match is never descended into.
+		/// every subdirectory, matching or not, and the same pattern is applied at each level.
 		/// </summary>
 		public static string[] GetDirectories(string path, string searchPattern, SearchOption searchOption)
 		{
 			string extendedPath = LargePathConverter.ToLargePath(Path.Combine(path, searchPattern));
 			List<String> resultList = new List<string>();
+			if (searchOption == SearchOption.AllDirectories)
+			{
+				foreach (string directory in GetDirectories(path)) resultList.AddRange(GetDirectories(directory, searchPattern, searchOption));
+			}
 			Kernel32.WIN32_FIND_DATA findData = new Kernel32.WIN32_FIND_DATA();
 			IntPtr hFind = Kernel32.FindFirstFile(extendedPath, ref findData);
 			if (hFind == new IntPtr(-1))
@@ -222,12 +221,6 @@ namespace BelraRia.LargePaths
 							if ((!findData.cFileName.Equals(".")) && (!findData.cFileName.Equals("..")))
 							{
 								resultList.Add(Path.Combine(path, findData.cFileName));
-								if (searchOption == SearchOption.AllDirectories)
-								{
-									// Each child's descendants are added right after the child, so
-									// the result is in depth-first pre-order.
-									resultList.AddRange(GetDirectories(Path.Combine(path, findData.cFileName), searchPattern, searchOption));
-								}
 							}
 						}
 					}

@@ -82,7 +82,7 @@ namespace BelraRia.LargePaths
 			// ERROR_ALREADY_EXISTS comes with a successful open of an existing file, which was
 			// truncated, so it is not treated as a failure.
 			if ((error > 0 && error != Kernel32.ERROR_ALREADY_EXISTS) || hFile.IsInvalid) throw WinIOError.GetException(error, path);
-			steam = new FileStream(hFile, FileAccess.ReadWrite);
+			steam = new HandleFileStream(hFile, FileAccess.ReadWrite);
 			return steam;
 		}
 
@@ -174,14 +174,14 @@ namespace BelraRia.LargePaths
 			}
 			SafeFileHandle hFile = Kernel32.CreateFile(LargePathConverter.ToLargePath(path), fileAcces, (uint)share, IntPtr.Zero, (uint)mode, (uint)FileAttributes.Normal, IntPtr.Zero);
 			int error = Marshal.GetLastWin32Error();
-			// In append mode, ERROR_ALREADY_EXISTS only means an existing file was opened. Any
-			// other nonzero error, or an invalid handle, throws after the handle is released.
-			if ((error > 0 && (fileAcces != FILE_APPEND_DATA || error != Kernel32.ERROR_ALREADY_EXISTS)) || hFile.IsInvalid)
+			// ERROR_ALREADY_EXISTS only means an existing file was opened (or, with Create, truncated).
+			// Any other nonzero error, or an invalid handle, throws after the handle is released.
+			if ((error > 0 && error != Kernel32.ERROR_ALREADY_EXISTS) || hFile.IsInvalid)
 			{
 				hFile.Dispose();
 				throw WinIOError.GetException(error, path);
 			}
-			steam = new FileStream(hFile, access);
+			steam = new HandleFileStream(hFile, access);
             // Moves the position to the end so that appends start after the current content.
             if(fileAcces == FILE_APPEND_DATA && !hFile.IsInvalid) Kernel32.SetFilePointer(hFile, 0, IntPtr.Zero, Kernel32.FILE_END);
             return steam;
@@ -205,7 +205,7 @@ namespace BelraRia.LargePaths
 				hFile.Dispose();
 				throw WinIOError.GetException(error, path);
 			}
-			steam = new FileStream(hFile, FileAccess.ReadWrite);
+			steam = new HandleFileStream(hFile, FileAccess.ReadWrite);
 			return steam;
 		}
 
@@ -448,6 +448,26 @@ namespace BelraRia.LargePaths
 			// Masking with 0xFFFFFFFFL keeps a low size word with its top bit set from becoming
 			// negative. For example, high 1 and low 0x80000000 gives 6442450944.
 			return ((long)findInfo.nFileSizeHigh << 32) + (findInfo.nFileSizeLow & 0xFFFFFFFFL);
+		}
+
+		/// <summary>
+		/// A FileStream that closes the handle it was given when it is closed, as the .NET Framework's
+		/// does and Mono's does not.
+		/// </summary>
+		private sealed class HandleFileStream : FileStream
+		{
+			private readonly SafeFileHandle handle;
+
+			public HandleFileStream(SafeFileHandle handle, FileAccess access) : base(handle, access)
+			{
+				this.handle = handle;
+			}
+
+			protected override void Dispose(bool disposing)
+			{
+				base.Dispose(disposing);
+				if (disposing) this.handle.Dispose();
+			}
 		}
 	}
 }
