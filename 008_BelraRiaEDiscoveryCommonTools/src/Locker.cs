@@ -14,6 +14,7 @@ namespace BelraRia.EDiscovery.Common.Tools
 		/// under all of them.
 		/// </summary>
 		public static TR LockWithTimeout<T, TR>(Func<TR> lockAcquired, Func<Exception> exceptionProvider, TimeSpan timeout, params T[] lockObjects)
+			where T : class
 		{
 			var locked = new List<T>(lockObjects.Length);
 

@@ -1,4 +1,3 @@
-using ExtractionPathValueConversion;
 using System;
 using System.Globalization;
 using System.IO;
@@ -9,7 +8,7 @@ namespace BelraRia.EDiscovery.Common.Tools
 {
 	public static class MetaDataHelper
 	{
-		public static string GetAttributesString(FileAttributes attributes)
+		public static string GetAttributesString(this FileAttributes attributes)
 		{
 			// Flags values format as "ReadOnly, Hidden"; removing spaces gives "ReadOnly,Hidden".
 			return attributes.ToString().Replace(" ", string.Empty);
@@ -22,18 +21,19 @@ namespace BelraRia.EDiscovery.Common.Tools
 			return !string.IsNullOrEmpty(extension) ? extension.TrimStart('.').ToLowerInvariant() : null;
 		}
 
-		public static string FromDateTimeToFriendlyTime(DateTime dateTime)
+		public static string FromDateTimeToFriendlyTime(this DateTime dateTime)
 		{
 			// Copies ticks and Kind so the rounded value keeps the caller's Kind.
 			DateTime safeDateTime = new DateTime(dateTime.Ticks, dateTime.Kind);
 			// Rounds half a second up, since the output format drops milliseconds: 10:15:30.600
-			// becomes "…101531". MaxValue is skipped because adding a second would overflow.
-			if (dateTime != DateTime.MaxValue && dateTime.Millisecond >= 500)
+			// becomes "…101531". The last second before MaxValue is skipped because adding a
+			// second would overflow.
+			if (dateTime.Ticks <= DateTime.MaxValue.Ticks - TimeSpan.TicksPerSecond && dateTime.Millisecond >= 500)
 			{
 				safeDateTime = safeDateTime.AddSeconds(1);
 			}
 
-			return safeDateTime.ToString("yyyyMMddHHmmss");
+			return safeDateTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 		}
 
 		public static object FromFriendlyTimeToDateTime(string value)

@@ -33,8 +33,8 @@ namespace BelraRia.EDiscovery.Common.Tools
 			{
 			}
 
-			// The handle is disposed and cleared under the lock, so a waiter inside Wait never
-			// sees it disposed mid-call.
+			// The handle is disposed and cleared under the lock; a waiter that finds it disposed
+			// counts the event as set.
 			lock (lockObject)
 			{
 				manualResetEvent?.Dispose();
@@ -49,16 +49,21 @@ namespace BelraRia.EDiscovery.Common.Tools
 
 		public bool Wait(TimeSpan timeout)
 		{
-			// Waiting holds the lock, so a concurrent Set cannot dispose the handle until the wait
-			// times out or returns.
-			lock (lockObject)
+			// Waiters do not take the lock, so each one keeps its own timeout; Set disposes the
+			// handle only after signalling it.
+			var resetEvent = manualResetEvent;
+			if (resetEvent == null)
 			{
-				if (manualResetEvent == null)
-				{
-					return true;
-				}
+				return true;
+			}
 
-				return manualResetEvent.WaitOne(timeout);
+			try
+			{
+				return resetEvent.WaitOne(timeout);
+			}
+			catch (ObjectDisposedException)
+			{
+				return true;
 			}
 		}
 	}

@@ -33,8 +33,12 @@ namespace BelraRia.EDiscovery.Common.Tools
 				{
 					sb.Append("internal ");
 				}
-				// Checked separately from the chain above, so a protected internal method would
-				// get only "protected", because IsAssembly is false for it.
+				else if ( method.IsFamilyOrAssembly )
+				{
+					sb.Append("protected internal ");
+				}
+				// Checked separately from the chain above; IsFamily is true only for plain
+				// protected methods.
 				if ( method.IsFamily )
 				{
 					sb.Append("protected ");
@@ -94,19 +98,19 @@ namespace BelraRia.EDiscovery.Common.Tools
 				{
 					sb.Append(", ");
 				}
-				// Out parameters are by-ref too, so this branch catches them first and they print
-				// as "ref"; the "out" branch is reached only by non-by-ref out parameters.
-				if ( pi.ParameterType.IsByRef )
-				{
-					sb.Append( "ref " );
-				}
-				else if ( pi.IsOut)
+				// Out parameters are by-ref too, so they are told apart first; a by-ref type prints
+				// as its element type.
+				if ( pi.IsOut)
 				{
 					sb.Append("out ");
 				}
+				else if ( pi.ParameterType.IsByRef )
+				{
+					sb.Append( "ref " );
+				}
 				if ( !callable )
 				{
-					sb.Append( TypeName( pi.ParameterType ) );
+					sb.Append( TypeName( pi.ParameterType.IsByRef ? pi.ParameterType.GetElementType() : pi.ParameterType ) );
 					sb.Append( ' ' );
 				}
 				sb.Append( pi.Name );

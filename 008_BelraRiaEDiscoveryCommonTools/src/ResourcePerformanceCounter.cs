@@ -17,7 +17,7 @@ namespace BelraRia.EDiscovery.Common.Tools
 		{
 			switch (counterType)
 			{
-				case PhysicalDiskCounter.TimePercentIdle:
+				case PhysicalDiskCounter.IdleTimePercent:
 					return "% Idle Time";
 				default:
 					throw new NotImplementedException(counterType.ToString());

@@ -39,16 +39,11 @@ namespace BelraRia.EDiscovery.Common.Tools
 			// Bytes to megabytes, e.g. 157286400 bytes gives 150.
 			var memoryUse = (process.PrivateMemorySize64 / 1024) / 1024;
 
-			// A value is logged only when it moved by more than 5 MB. After a quiet tick the
-			// baseline is reset, so the following tick logs again even without change.
+			// A value is logged only when it moved by more than 5 MB from the last logged value.
 			if (Math.Abs(memoryUse - lastMemoryUseValue) > 5)
 			{
 				lastMemoryUseValue = memoryUse;
 				logger.LogRam(memoryUse, process.ProcessName);
-			}
-			else
-			{
-				lastMemoryUseValue = -99;
 			}
 		}
 

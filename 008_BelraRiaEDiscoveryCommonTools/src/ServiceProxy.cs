@@ -137,9 +137,6 @@ namespace BelraRia.EDiscovery.Common.Tools
 					{
 						Logger.Warn("Error during communication object closing - service type: " + typeof(T).FullName, ex);
 						obj.Abort();
-						// Rethrown after Abort, so a failure in closing the channel leaves the
-						// factory unclosed in Dispose.
-						throw;
 					}
 					return;
 				case CommunicationState.Closed:

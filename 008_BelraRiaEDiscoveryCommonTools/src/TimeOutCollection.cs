@@ -82,11 +82,6 @@ namespace BelraRia.EDiscovery.Common.Tools
                         this.items.Add(item);
                     }
                 }
-                if (result)
-                {
-                    // Each successful add restarts the timeout period.
-                    this.timer.Change(this.timeOut, this.timeOut);
-                }
             }
             finally
             {
@@ -110,8 +105,8 @@ namespace BelraRia.EDiscovery.Common.Tools
                     // may wait for queue space.
                     this.timer.Change(Int32.MaxValue, Int32.MaxValue);
                     AddItemsToBlockingCollection();
+                    this.timer.Change(this.timeOut, this.timeOut);
                 }
-                this.timer.Change(this.timeOut, this.timeOut);
             }
         }
 

@@ -4,7 +4,7 @@ namespace BelraRia.EDiscovery.Common.Tools
 {
     public static class TimeZoneUtil
     {
-        public static readonly string UtcTimeZoneName = "GMT Standard Time";
+        public static readonly string UtcTimeZoneName = "UTC";
 
         ///<summary>
         /// Converts to UTC from timezone specified by name.

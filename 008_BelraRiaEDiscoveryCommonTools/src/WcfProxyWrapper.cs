@@ -103,7 +103,7 @@ namespace BelraRia.EDiscovery.Common.Tools
             public bool CanCastTo(Type fromType, object o)
             {
                 // Lets callers cast the proxy to IDisposable as well as to T.
-                return typeof (T).IsAssignableFrom(fromType) || typeof(IDisposable).IsAssignableFrom(fromType);
+                return fromType.IsAssignableFrom(typeof (T)) || fromType.IsAssignableFrom(typeof(IDisposable));
             }
 
             public string TypeName

@@ -101,9 +101,7 @@ namespace BelraRia.EDiscovery.Common.Tools
             }
             if (typeof(T).IsEnum)
             {
-                // Enums ignore defaultValue here and throw if the attribute is missing;
-                // GetEnumAttributeOrDefault honours the default.
-                return element.GetEnumAttribute<T>(name);
+                return element.GetEnumAttributeOrDefault(name, defaultValue);
             }
 
             throw new NotSupportedException(string.Format("Convert to type {0} is not supported", typeof(T)));

@@ -77,7 +77,7 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
         {
             ChannelFactory<T> channelFactory;
             string cacheKey = credential != null
-                ? typeof(T).Name + ":" + serviceUri + ":" + credential.Domain + "\\" + credential.UserName
+                ? typeof(T).Name + ":" + serviceUri + ":" + credential.Domain + "\\" + credential.UserName + ":" + credential.Password
                 : typeof(T).Name + ":" + serviceUri + ":" + System.Threading.Thread.CurrentPrincipal.Identity.Name;
 
             // A factory found here was built for this key, and the key starts with the contract
@@ -123,7 +123,9 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
             CustomBinding customBinding = new CustomBinding(
                 new BindingElementCollection
                 {
-                    new BinaryMessageEncodingBindingElement(),
+                    // The reader quotas are raised too, or one long string or byte array value
+                    // would still fail a whole page.
+                    new BinaryMessageEncodingBindingElement { ReaderQuotas = { MaxStringContentLength = int.MaxValue, MaxArrayLength = int.MaxValue } },
                     httpBindingElement
                 });
 
@@ -136,6 +138,10 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
             {
                 channelFactory.Credentials.Windows.ClientCredential = credential;
             }
+            // Mono's HTTP channel takes the NTLM user from UserName and refuses an empty one, as
+            // the default credentials have there, so the current user's name stands in for it.
+            channelFactory.Credentials.UserName.UserName = string.IsNullOrEmpty(credential?.UserName) ? Environment.UserName : credential.UserName;
+            channelFactory.Credentials.UserName.Password = credential?.Password;
 
             return channelFactory;
         }

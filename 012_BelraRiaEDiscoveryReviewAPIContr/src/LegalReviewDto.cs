@@ -376,6 +376,7 @@ public string[] Fields { get; set; }
 /// </summary>
 [DataContract]
 [KnownType(typeof(object[]))]
+[KnownType(typeof(BatesFieldValueDto))]
 [KnownType(typeof(BatesFieldValueDto[]))]
 [KnownType(typeof(ProductionDocumentInfoFieldValueDto))]
 [KnownType(typeof(ProductionDocumentInfoFieldValueDto[]))]

@@ -82,6 +82,17 @@ namespace BelraRia.EDiscovery.Common.Tools.Cache
                     }
                 }
 
+                public bool IsHeld
+                {
+                    get
+                    {
+                        lock (Item)
+                        {
+                            return refCount > 0;
+                        }
+                    }
+                }
+
                 public bool CanBeDeleted
                 {
                     get
@@ -292,6 +303,8 @@ namespace BelraRia.EDiscovery.Common.Tools.Cache
             // stored there will never be disposed
             foreach (var item in manager.GetMostSuitableItemToRemove(cache.Count))
             {
+                if (cache.TryGetValue(item.Key, out var holder) && holder.IsHeld) continue;
+
                 Remove(item.Key);
 
                 if (cache.Count <= Capacity) return;

@@ -63,9 +63,8 @@ namespace BelraRia.EDiscovery.Common.Tools.Cache
                     var item = (ExpirationCacheItem)SortedItemsBySerialNumber.Values[index];
                     if (item.ExpirationTime >= time) break;
 
-                    // A blocked item ends the sweep, so later expired items wait for the next
-                    // tick.
-                    if (!CanBeRemoved(item)) break;
+                    // A blocked item is skipped, so later expired items still go in this sweep.
+                    if (!CanBeRemoved(item)) continue;
 
                     result.Add(item);
                 }

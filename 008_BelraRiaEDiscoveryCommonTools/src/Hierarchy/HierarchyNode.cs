@@ -85,9 +85,8 @@ namespace BelraRia.EDiscovery.Common.Tools.Hierarchy
 
 		public static HierarchyNode<T> BuildHierarchy<TId>(IEnumerable<T> records, Func<T, TId> getId, Func<T, TId> getParentId, bool checkForRoot = true, IEqualityComparer<TId> idsComparer = null)
 		{
-			// A duplicate id throws here. The dictionary uses the default comparer, not
-			// idsComparer.
-			var nodesDict = records.ToDictionary(getId, r => new HierarchyNode<T>(r));
+			// A duplicate id throws here. The dictionary uses idsComparer (the default when null).
+			var nodesDict = records.ToDictionary(getId, r => new HierarchyNode<T>(r), idsComparer);
 			// Empty input gives null rather than an exception.
 			if (nodesDict.Count == 0)
 			{

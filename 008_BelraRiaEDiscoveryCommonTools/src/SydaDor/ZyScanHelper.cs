@@ -37,8 +37,8 @@ namespace BelraRia.EDiscovery.Common.Tools.SydaDor
 		public static string GetPagePath(string documentPath, int pageNumber)
 		{
 			// Takes the pageNumber-th "link" in document order, one-based; a page number below 1
-			// or past the last link makes First throw.
-			string linkValue = XDocument.Load(documentPath).Descendants("link").Skip(pageNumber - 1).First().Value;
+			// or past the last link makes ElementAt throw.
+			string linkValue = XDocument.Load(documentPath).Descendants("link").ElementAt(pageNumber - 1).Value;
 
 			// Rooted links are used as they stand; relative ones are resolved against the folder
 			// of the XML file.

@@ -65,7 +65,7 @@ namespace BelraRia.EDiscovery.Common.Tools.SydaDor
 
 				if (dateAttr != null && timeAttr != null)
 				{
-					time = DateTime.ParseExact(dateAttr.Value + " " + timeAttr.Value, "yyyyMMdd HH:mm:ss.FF", new System.Globalization.DateTimeFormatInfo());
+					time = DateTime.ParseExact(dateAttr.Value + " " + timeAttr.Value, "yyyyMMdd HH:mm:ss.FFF", new System.Globalization.DateTimeFormatInfo());
 				}
 
 				// Every link must have a numeric size attribute, or parsing fails.

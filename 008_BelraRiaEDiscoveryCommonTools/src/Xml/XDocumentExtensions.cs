@@ -14,9 +14,9 @@ namespace BelraRia.EDiscovery.Common.Tools.Xml
 			int i = 0;
 			for (; i < pathElements.Length; i++)
 			{
-				// Each name is searched among all descendants of the starting node, not just under
-				// the last match, so the matched chain may not be nested.
-				XElement foundElement = node.Descendants(pathElements[i]).FirstOrDefault();
+				// Each name is searched among the descendants of the last match, so the matched
+				// chain is nested.
+				XElement foundElement = currentElement.Descendants(pathElements[i]).FirstOrDefault();
 				if (foundElement == null)
 				{
 					break;

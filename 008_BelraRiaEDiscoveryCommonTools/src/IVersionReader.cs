@@ -1,0 +1,7 @@
+namespace BelraRia.EDiscovery.Common.Tools
+{
+	public interface IVersionReader
+	{
+		string GetVersion();
+	}
+}

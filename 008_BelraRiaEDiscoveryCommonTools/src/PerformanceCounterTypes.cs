@@ -1,0 +1,18 @@
+namespace BelraRia.EDiscovery.Common.Tools
+{
+	public enum CpuCounter
+	{
+		ProcessorTime,
+		IdleTimePercent
+	}
+
+	public enum SqlCounter
+	{
+		TransactionsPerSecond
+	}
+
+	public enum PhysicalDiskCounter
+	{
+		IdleTimePercent
+	}
+}
