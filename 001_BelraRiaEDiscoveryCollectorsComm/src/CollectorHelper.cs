@@ -118,27 +118,22 @@ namespace BelraRia.EDiscovery.Collectors.Common
 
         /// <summary>
         /// Turns a wildcard mask into a case-insensitive regex anchored at the start. A trailing
-        /// '*' leaves the end open and also drops a dot before it, so "report.*" matches "REPORT"
-        /// as well as "report.pdf"; without it the match must reach the end of the name.
+        /// '*' leaves the end open; after a dot, the dot and what follows become optional, so
+        /// "report.*" matches "REPORT" as well as "report.pdf" but not "reportcard.pdf"; without
+        /// it the match must reach the end of the name.
         /// </summary>
         public static bool FitsFileNameMask(string fileName, string fileMask)
         {
-            // '^' and '$' are escaped so they match literally in names instead of acting as
-            // anchors.
-            fileMask = fileMask.Replace("^", "\\^");
-            fileMask = fileMask.Replace("$", "\\$");
+            string maskEnd = "$";
             if (fileMask.EndsWith("*"))
             {
                 fileMask = fileMask.TrimEnd('*');
+                maskEnd = fileMask.EndsWith(".") ? "([.].*)?$" : string.Empty;
                 fileMask = fileMask.TrimEnd('.');
             }
-            else
-            {
-                fileMask = fileMask + "$";
-            }
-            // Both mask and name are upper-cased, '.' becomes a literal, '*' any run of characters
-            // and '?' exactly one.
-            var filter = new System.Text.RegularExpressions.Regex("^" + fileMask.ToUpperInvariant().Replace(".", "[.]").Replace("*", ".*").Replace("?", "."));
+            // Both mask and name are upper-cased, every regex character of the mask is escaped to
+            // match literally, then '*' becomes any run of characters and '?' exactly one.
+            var filter = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape(fileMask.ToUpperInvariant()).Replace("\\*", ".*").Replace("\\?", ".") + maskEnd);
             return filter.IsMatch(fileName.ToUpperInvariant());
         }
 
@@ -168,9 +163,8 @@ namespace BelraRia.EDiscovery.Collectors.Common
 
                     }
                     
-                    // Entries flagged as mime types are compared with the upper-cased mime type,
-                    // so those entries must be stored upper-case to match.
-                    if (mimeType != null && fileExtension.Extension == mimeType.ToUpperInvariant())
+                    // Entries flagged as mime types are compared with the mime type ignoring case.
+                    if (mimeType != null && string.Equals(fileExtension.Extension, mimeType, StringComparison.OrdinalIgnoreCase))
                     {
                         return new FilterResult(true, mimeType, null);
                     }

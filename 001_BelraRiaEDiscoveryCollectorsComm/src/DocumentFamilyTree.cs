@@ -170,10 +170,10 @@ namespace BelraRia.EDiscovery.Collectors.Common
 
         public IList<string> GetDocuments()
         {
-            // Returns all ids still in the tree, including the detached holder, minus the empty
-            // root key.
+            // Returns all ids still in the tree, minus the empty root key and the detached holder.
             var roots = nodesHash.Select(n => n.Key).ToList();
             roots.Remove(string.Empty);
+            roots.Remove(DetachedNodes.Id);
             return roots;
         }
 

@@ -1,5 +1,5 @@
 using log4net;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.IO;
 using BelraRia.LargePaths;

@@ -66,10 +66,10 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
                     if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory))
                     {
                         lastFolderName = CreateUniqueFolder();
-                        // Reset after the folder switch, so the new folder starts with zero;
-                        // increments from other threads between these two lines can be lost, so
-                        // the limit is approximate.
-                        Interlocked.Exchange(ref filesInOneFolder, 0);
+                        // Reset after the folder switch to one, the current file, which goes into the
+                        // new folder; increments from other threads between these two lines can be
+                        // lost, so the limit is approximate.
+                        Interlocked.Exchange(ref filesInOneFolder, 1);
                     }
                 }
             }
@@ -94,7 +94,7 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
                     if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory))
                     {
                         lastFolderName = CreateUniqueFolder();
-                        Interlocked.Exchange(ref filesInOneFolder, 0);
+                        Interlocked.Exchange(ref filesInOneFolder, 1);
                     }
                 }
             }
@@ -143,10 +143,10 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
             string uniqueFolderName = Guid.NewGuid().ToString("N").ToUpper();
             string uniqueFolderFullPath = Path.Combine(this.DestinationDirectory, uniqueFolderName.Substring(0, 2).ToUpper(),
                                                         uniqueFolderName.Substring(2, 2), uniqueFolderName.ToUpper());
-            // The loop body rebuilds the same path from the same guid, so it never yields a
-            // different folder.
+            // A taken folder is replaced by one built from a new guid.
             while (Directory.Exists(uniqueFolderFullPath))
             {
+                uniqueFolderName = Guid.NewGuid().ToString("N").ToUpper();
                 uniqueFolderFullPath = Path.Combine(this.DestinationDirectory, uniqueFolderName.Substring(0, 2).ToUpper(),
                                                      uniqueFolderName.Substring(2, 2), uniqueFolderName.ToUpper());
             }

@@ -88,12 +88,34 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
 
 
 		/// <summary>
-		/// Returns the source file as a single-element array; the name and directory arguments are
-		/// not used.
+		/// Writes each page of the source as its own TIFF in destinationDirectory, named after the
+		/// original with a one-based page number ("name_0001.tif"), and returns those paths in page
+		/// order.
 		/// </summary>
 		public static string[] SplitMultipageTiff(string sourceTifFile, string originalFileNameWithoutExtension, string destinationDirectory)
 		{
-			return new[] { sourceTifFile };
+			lock (syncRoot)
+			{
+				using (var input = LargePathFile.OpenRead(sourceTifFile))
+				using (Image sourceImage = Image.Open(input))
+				{
+					var pageFiles = new string[sourceImage.Pages.Count];
+					for (int pageCnt = 0; pageCnt < sourceImage.Pages.Count; pageCnt++)
+					{
+						pageFiles[pageCnt] = Path.Combine(destinationDirectory, $"{originalFileNameWithoutExtension}_{pageCnt + 1:D4}.tif");
+						using (Image outFile = Image.New(FileType.Tiff))
+						using (ImagePage page = sourceImage.Pages[pageCnt].GetCopy())
+						{
+							outFile.Pages.Add(page);
+							using (var destinationStream = LargePathFile.Create(pageFiles[pageCnt]))
+							{
+								outFile.SaveToStream(destinationStream);
+							}
+						}
+					}
+					return pageFiles;
+				}
+			}
 		}
 
 
@@ -106,6 +128,8 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
 		{
 			lock (syncRoot)
 			{
+				// The first input replaces any output left by an earlier run; later ones append.
+				FileMode outputMode = FileMode.Create;
 				foreach (string inputImage in inputImages)
 				{
 					using (var inputStream = openInputFunction(inputImage))
@@ -123,13 +147,12 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
 
 						Retry.IfAny(() =>
 						{
-							// OpenOrCreate keeps any existing content, so a file left by an
-							// earlier run is appended to rather than replaced.
-							using (var outputFileStream = new FileStream(outPutFilePath, FileMode.OpenOrCreate))
+							using (var outputFileStream = new FileStream(outPutFilePath, outputMode))
 							{
 								outFile.AppendToStream(outputFileStream);
 							}
 						}, retryCount, Retry.Options(retryDelay, "Saving image"));
+						outputMode = FileMode.OpenOrCreate;
 					}
 				}
 			}
