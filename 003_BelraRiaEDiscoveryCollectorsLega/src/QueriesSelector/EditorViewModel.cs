@@ -151,6 +151,14 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
                     possibleValues = new List<QuerySelectorItem>();
                 }
 
+                // True when there are zero or one distinct sources, so an empty list counts as
+                // single. Both flags are set before the selectors take the new list, so an open
+                // dialog refreshed by it reads the new values.
+                IsSingleSource = possibleValues.Select(x => x.SourceUri).Distinct().Count() <= 1;
+                // Source and matter are joined with a line break, which no URI holds, so pairs like
+                // "ab"+"c" and "a"+"bc" stay apart.
+                IsSingleMatter = possibleValues.Select(x => x.SourceUri + "\n" + x.MatterName).Distinct().Count() <= 1;
+
                 // Only user-picked selectors take the new list; predefined rows hold fixed text.
                 foreach (var fieldSelectorVm in QuerySelectors.OfType<QuerySelectorViewModel>())
                 {
@@ -158,13 +166,6 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
                 }
 
                 UpdateSelectableItems();
-
-                // True when there are zero or one distinct sources, so an empty list counts as
-                // single.
-                IsSingleSource = possibleValues.Select(x => x.SourceUri).Distinct().Count() <= 1;
-                // Source and matter are joined without a separator, so pairs like "ab"+"c" and
-                // "a"+"bc" count as the same.
-                IsSingleMatter = possibleValues.Select(x => x.SourceUri + x.MatterName).Distinct().Count() <= 1;
             }
         }
 

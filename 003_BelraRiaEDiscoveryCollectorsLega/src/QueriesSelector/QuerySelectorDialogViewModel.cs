@@ -68,7 +68,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
 
                 RaisePropertyChanged(nameof(QueriesSource));
                 RaisePropertyChanged(nameof(QueriesSourceCollectionView));
-                RaisePropertyChanged("IsNameColumnVisible");
+                RaisePropertyChanged(nameof(IsMatterNameVisible));
 
                 UpdateListEmptyMessageVisibility();
             }

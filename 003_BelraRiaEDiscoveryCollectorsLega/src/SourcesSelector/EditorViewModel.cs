@@ -16,6 +16,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
     {
     private string value;
     private SettingInfo settings;
+    private bool isViewLoaded;
 
     public EditorViewModel()
     {
@@ -74,11 +75,18 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
       if (! string.IsNullOrEmpty(data))
       {
         var list = LegalReviewSourceList.CreateFromXml(data);
+        var wasViewLoaded = isViewLoaded;
+        OnViewUnloaded();
         Endpoints.Clear();
         foreach (var source in list.Items)
         {
           var endpointViewModel = new LegalReviewEndpointViewModel(source, this);
           Endpoints.Add(endpointViewModel);
+        }
+
+        if (wasViewLoaded)
+        {
+          OnViewLoaded();
         }
       }
     }
@@ -101,7 +109,8 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
         var item = new LegalReviewSource
                      {
                        Uri = endpoint.Uri,
-                       Matters = endpoint.GetSelectedMatters()
+                       Matters = endpoint.GetSelectedMatters(),
+                       IsUserSelectable = endpoint.IsUserSelectable
                      };
         items.Add(item);
       }
@@ -128,11 +137,12 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
     }
 
     /// <summary>
-    /// Endpoint Changed handlers exist only while the view is loaded; endpoints added after load
-    /// are not subscribed here.
+    /// Endpoint Changed handlers exist only while the view is loaded; endpoints rebuilt while it is
+    /// loaded are subscribed again by UpdateWithData.
     /// </summary>
     public void OnViewLoaded()
     {
+      isViewLoaded = true;
       foreach (var endpoint in Endpoints)
       {
         endpoint.Changed += OnEndpointMatterSelectionChanged;
@@ -141,6 +151,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
 
     public void OnViewUnloaded()
     {
+      isViewLoaded = false;
       foreach (var endpoint in Endpoints)
       {
         endpoint.Changed -= OnEndpointMatterSelectionChanged;
