@@ -122,7 +122,7 @@ namespace BelraRia.EDiscovery.Common.Processing
 
         /// <summary>
         /// Strips read-only, tries to decrypt and decompress, then sets Normal. Returns the
-        /// attributes read back afterwards. Security and access exceptions propagate; any other
+        /// original attributes. Security and access exceptions propagate; any other
         /// failure is only logged as a warning.
         /// </summary>
         public FileAttributes RemoveFileAttributes(string fileName)
@@ -180,7 +180,7 @@ namespace BelraRia.EDiscovery.Common.Processing
                 Logger.Warn("Couldn't remove attributes from a file " + fileName, ex);
             }
 
-            return File.GetAttributes(fileName);
+            return attributes;
         }
 
         #endregion

@@ -61,7 +61,8 @@ namespace BelraRia.EDiscovery.Common.Processing
 
         public IEnumerable<DocumentProcessingStepPattern> GetInvalidDeletingRules()
         {
-            return new DocumentProcessingStepPattern[0];
+            // Deleting rules whose document is not among the possible documents.
+            return Rules.GetAllDeletedDocuments().Where(d => !GetPossibleDocuments().Contains(d));
         }
 
         public IEnumerable<DocumentProcessingRule> GetInvalidProcessingRules()

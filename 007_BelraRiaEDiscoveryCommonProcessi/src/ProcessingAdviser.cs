@@ -75,9 +75,8 @@ namespace BelraRia.EDiscovery.Common.Processing
             List<string> processorsToInvoke = new List<string>();
             List<bool> isIndexed = new List<bool>();
 
-            // Deletion is checked across all levels, not only the winning one, so a deleting rule
-            // at any specificity counts.
-            bool isDeletingNeeded = patternsToBeSearched.Any(relaxLevel => relaxLevel.Any(allDeletingDocumentsPatterns.Contains));
+            // Deletion, like indexing and processors, is taken from the winning level only.
+            bool isDeletingNeeded = false;
             foreach (List<DocumentProcessingStepPattern> relaxLevel in patternsToBeSearched)
             {
                 bool found = false;
@@ -87,6 +86,7 @@ namespace BelraRia.EDiscovery.Common.Processing
                     {
                         processorsToInvoke.AddRange(documentsProcessors[pattern]);
                         isIndexed.Add(allIndexingDocumentPatterns.Contains(pattern));
+                        isDeletingNeeded |= allDeletingDocumentsPatterns.Contains(pattern);
                         found = true;
                     }
                 }
@@ -138,7 +138,7 @@ namespace BelraRia.EDiscovery.Common.Processing
                 string mimeType = currentNode.Value.DocumentPattern.IsMimeType() ? currentNode.Value.DocumentPattern.PatternText : null;
                 string extension = currentNode.Value.DocumentPattern.IsExtension() ? currentNode.Value.DocumentPattern.PatternText : null;
 
-                DocumentProducerType producerType = documentProducer == null ? DocumentProducerType.SourceNative : DocumentProducerType.Processor;
+                DocumentProducerType producerType = documentProducer == null ? DocumentProducerType.Collector : DocumentProducerType.Processor;
 
                 ProcessingInstruction instruction = GetProcessingInstruction(producerType, documentProducer, outputPinName, mimeType, extension);
                 // Processors named in rules but missing from the configuration are skipped rather

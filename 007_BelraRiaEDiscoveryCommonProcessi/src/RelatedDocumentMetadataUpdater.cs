@@ -40,7 +40,7 @@ namespace BelraRia.EDiscovery.Common.Processing
 		/// <param name="childDocument"></param>
 		/// <param name="relation"></param>
 		/// <param name="matterSettings"></param>
-		public void UpdateDerivedDocumentMetadata(DocumentMetaData parentDocumentMetaData, Document childDocument, SourceRelation relation, MatterSettingsDto matterSettings)
+		public void UpdateDerivedDocumentMetadata(DocumentMetaData parentDocumentMetaData, BelraRia.EDiscovery.Processors.Interface.Document childDocument, SourceRelation relation, MatterSettingsDto matterSettings)
 		{
 			Guard.NotNull(parentDocumentMetaData, nameof(parentDocumentMetaData));
 			Guard.NotNull(childDocument, nameof(childDocument));

@@ -26,11 +26,12 @@ namespace BelraRia.EDiscovery.Common.Processing
     [CanBeNull]
     public static string[] SplitAndCleanEntriesList([CanBeNull] string list)
     {
-      // Returns null for null input. Empty pieces are dropped before trimming, so "a, ,b" yields
-      // "a", "" and "b".
+      // Returns null for null input. Pieces empty after trimming are dropped, so "a, ,b" yields
+      // "a" and "b".
       return
         list?.Split(EntriesListSeparators, StringSplitOptions.RemoveEmptyEntries)
              .Select(e => e.Trim(EntriesListTrimChars))
+             .Where(e => e.Length != 0)
              .ToArray();
     }
 

@@ -29,9 +29,7 @@ namespace BelraRia.EDiscovery.Common.Processing.Document
 			string prefix = values[1];
 			string dateSuffix = values[2];
 
-			// The prefix is placed in the regex unescaped, so dots or other regex characters in it
-			// act as pattern syntax.
-			var regexFiles = new Regex(prefix + @"\.[^.]+\." + dateSuffix + @"\.(tar\.gz|xml)",
+			var regexFiles = new Regex(Regex.Escape(prefix) + @"\.[^.]+\." + dateSuffix + @"\.(tar\.gz|xml)",
 				RegexOptions.IgnoreCase);
 			// The cheap string filter narrows candidates before the regex check; the main file is
 			// excluded so it is not added twice.

@@ -23,20 +23,20 @@ namespace BelraRia.EDiscovery.Common.Processing.Document
 
 		protected override string GetFile(IList<string> values, int rank)
 		{
-			// Ranks 1 to 98 give numbered extensions 02 to 99; from rank 99 on, three letters are
+			// Ranks 1 to 98 give numbered extensions 02 to 99; from rank 99 on, the letters are
 			// built from the "aa" extension, for example "e" at rank 99 gives "eaa", at rank 100
-			// "eab".
+			// "eab", and "Ex" at rank 99 gives "Exaa".
 			if (rank < 99)
 			{
 				return string.Format(filePattern, values[1], (rank + 1).ToString("D2"));
 			}
 			string fileExtension = string.Empty;
 			int localRank = rank - 99;
-			for (int letterIndex = 0; letterIndex < 3; letterIndex++)
+			for (int letterIndex = 0; letterIndex < this.fileExtension.Length; letterIndex++)
 			{
 				int remainder = localRank % 26;
 				localRank = (localRank - remainder) / 26;
-				fileExtension = ((char)(this.fileExtension[2 - letterIndex] + remainder)).ToString() + fileExtension;
+				fileExtension = ((char)(this.fileExtension[this.fileExtension.Length - 1 - letterIndex] + remainder)).ToString() + fileExtension;
 			}
 			return string.Format("{0}.{1}", values[1], fileExtension);
 		}

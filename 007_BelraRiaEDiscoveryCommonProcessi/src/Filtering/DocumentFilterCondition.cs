@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Linq;
 using System.Xml.Serialization;
 using BelraRia.EDiscovery.Common.Contracts.Common;
 using BelraRia.EDiscovery.Processors.Interface.DataTypes.Metadata;
@@ -76,13 +78,13 @@ namespace BelraRia.EDiscovery.Common.Processing.Filtering
 		private bool CheckNumericCondition(string documentValue)
 		{
 			// A rule value that is not a number is a configuration error and throws rather than
-			// returning false. Parsing uses the current culture.
-			if (!double.TryParse(Value, out var ruleValue))
+			// returning false. Parsing uses the invariant culture.
+			if (!double.TryParse(Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var ruleValue))
 			{
 				throw new ArgumentException($"Rule value {Value} could not be converted to double");
 			}
 
-			if (string.IsNullOrEmpty(documentValue) || !double.TryParse(documentValue, out var docValue))
+			if (string.IsNullOrEmpty(documentValue) || !double.TryParse(documentValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var docValue))
 			{
 				return false;
 			}

@@ -15,17 +15,17 @@ namespace BelraRia.EDiscovery.Common.Processing.Filtering
 		}
 
 		/// <summary>
-		/// Filters are cached per MatterVersionId for an hour, so rule changes for the same matter
-		/// version are seen only after the entry expires.
+		/// Filters are cached per JobId for an hour, as a filter holds one job's rules and
+		/// performers.
 		/// </summary>
 		public IActionProcessingFilter GetProcessingFilter(JobData job)
 		{
-			if (filtersCache.TryGetValue(job.MatterVersionId, out var filter))
+			if (filtersCache.TryGetValue(job.JobId, out var filter))
 			{
 				return filter;
 			}
 			filter = new ActionProcessingFilter(job);
-			filtersCache.AddOrUpdate(job.MatterVersionId, filter);
+			filtersCache.AddOrUpdate(job.JobId, filter);
 			return filter;
 		}
 	}

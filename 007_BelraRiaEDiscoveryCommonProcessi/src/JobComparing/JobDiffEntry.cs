@@ -4,8 +4,7 @@ using System.Xml.Serialization;
 namespace BelraRia.EDiscovery.Common.Processing.JobComparing
 {
 	/// <summary>
-	/// One action record of a job as used in a job comparison. DocumentId has no DataMember, so
-	/// data contract serialization leaves it out.
+	/// One action record of a job as used in a job comparison.
 	/// </summary>
 	[DataContract]
 	public class JobDiffEntry
@@ -16,7 +15,7 @@ namespace BelraRia.EDiscovery.Common.Processing.JobComparing
 		[DataMember]
 		public long ActionId { get; set; }
 
-		[XmlElement]
+		[DataMember]
 		public long DocumentId { get; set; }
 
 		[DataMember]

@@ -15,14 +15,13 @@ namespace BelraRia.EDiscovery.Common.Processing.MetaData
 		private string[] path;
 
 		/// <summary>
-		/// Only non-generic ICollection is detected; the open generic ICollection&lt;&gt; is not
-		/// assignable from any concrete type.
+		/// True for a non-generic ICollection or any constructed ICollection&lt;&gt;.
 		/// </summary>
 		private static Boolean isCollection(object o)
 		{
 			return typeof(System.Collections.ICollection).IsAssignableFrom(o.GetType()) ||
 
-				typeof(System.Collections.Generic.ICollection<>).IsAssignableFrom(o.GetType());
+				o.GetType().GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(System.Collections.Generic.ICollection<>));
 		}
 
 		private IEnumerable<string> GetValues(IEnumerable obj, IEnumerable<string> path)

@@ -59,8 +59,12 @@ namespace BelraRia.EDiscovery.Common.Processing.ProcessingTemplate
       xDoc.Add(docRoot);
 
       // Written with the same pipe separator that parsing splits on; MetadataExtraProperties is
-      // not written back.
+      // written only when set, as parsing leaves it null when absent.
       docRoot.Add(new XElement("InheritedMetadataFields", MetadataFields.StringJoin("|")));
+      if (MetadataExtraProperties != null)
+      {
+        docRoot.Add(new XElement("MetadataExtraProperties", MetadataExtraProperties.Stringify()));
+      }
 
       // ReSharper disable once AssignNullToNotNullAttribute
       IndexTemplates.ForEach(i => docRoot.Add(i.Value));

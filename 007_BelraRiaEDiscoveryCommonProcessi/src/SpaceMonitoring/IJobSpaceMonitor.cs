@@ -16,7 +16,7 @@ namespace BelraRia.EDiscovery.Common.Processing.SpaceMonitoring
         /// The callback is optional. When given, it is called with a string and the new level each
         /// time the level changes.
         /// </summary>
-        void StartSharedLocationSpaceMonitoring(long jobId, string sharedLocation, Action<string, FreeSpaceMonitor.FreeSpaceLevel> onSpaceLevelChangeCallback = null);
+        void StartSharedLocationSpaceMonitoring(long jobId, string sharedLocation, Action<string, FreeSpaceLevel> onSpaceLevelChangeCallback = null);
 
         void StopSharedLocationSpaceMonitoring(long jobId);
 
@@ -30,8 +30,8 @@ namespace BelraRia.EDiscovery.Common.Processing.SpaceMonitoring
 
         List<long> GetJobIdsWithLowSpaceLevel();
 
-        string[] FilterPerformersDependingOnJobSharedLocationSpaceState(string[] performers, FreeSpaceMonitor.FreeSpaceLevel freeSpaceLevel);
+        string[] FilterPerformersDependingOnJobSharedLocationSpaceState(string[] performers, FreeSpaceLevel freeSpaceLevel);
 
-        string[] FilterPerformersDependingOnNodeTempSpaceState(string[] performers, FreeSpaceMonitor.FreeSpaceLevel freeSpaceLevel);
+        string[] FilterPerformersDependingOnNodeTempSpaceState(string[] performers, FreeSpaceLevel freeSpaceLevel);
     }
 }

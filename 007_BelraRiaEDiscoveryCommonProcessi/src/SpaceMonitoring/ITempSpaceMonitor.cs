@@ -9,7 +9,7 @@ namespace BelraRia.EDiscovery.Common.Processing.SpaceMonitoring
         /// Watches the temp space of this node. The callback is optional and is called on a level
         /// change.
         /// </summary>
-        void StartMonitoring(Action<string, FreeSpaceMonitor.FreeSpaceLevel> callback = null);
+        void StartMonitoring(Action<string, FreeSpaceLevel> callback = null);
 
         void StopMonitoring();
 

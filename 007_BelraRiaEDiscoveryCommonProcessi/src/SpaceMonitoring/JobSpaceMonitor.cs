@@ -13,10 +13,9 @@ namespace BelraRia.EDiscovery.Common.Processing.SpaceMonitoring
   {
     private static readonly log4net.ILog Logger = LogManager.GetLogger(typeof(JobSpaceMonitor));
     /// <summary>
-    /// Static, so all instances share one job table, while syncRoot is per instance and gives no
-    /// locking between instances. Disposing any instance clears every job.
+    /// Per instance, guarded by syncRoot; disposing an instance clears only its own jobs.
     /// </summary>
-    private static readonly Dictionary<long, IFreeSpaceInfo> ActiveJobs = new Dictionary<long, IFreeSpaceInfo>();
+    private readonly Dictionary<long, IFreeSpaceInfo> ActiveJobs = new Dictionary<long, IFreeSpaceInfo>();
     private readonly IFreeSpaceMonitor freeSpaceMonitor;
     private readonly object syncRoot = new object();
 
