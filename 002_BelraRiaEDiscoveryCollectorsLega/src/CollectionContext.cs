@@ -37,9 +37,9 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
             MatterId = matterId;
             Query = query;
             ReviewServiceUrl = reviewServiceUrl;
-            // The service url concatenated with the matter id keys the deduplicator, so equal
+            // The service url and the matter id joined by "|" key the deduplicator, so equal
             // document ids in different matters or services do not collide.
-            CollectionSourceKey = ReviewServiceUrl + MatterId;
+            CollectionSourceKey = ReviewServiceUrl + "|" + MatterId;
             GlobalSettings = globalSettings;
             // Copied so that fields added for one matter do not change the shared settings list.
             FieldsToCollect = new List<CollectedFieldInfo>(GlobalSettings.FieldsToCollect);

@@ -14,11 +14,11 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
             switch (familyMode)
             {
                 case FamilyCollectionMode.NoFamily:
-                    return ExpandFamilyMode.NoFamily;
+                    return ExpandFamilyMode.None;
                 case FamilyCollectionMode.WithChildren:
-                    return ExpandFamilyMode.WithChildren;
+                    return ExpandFamilyMode.ToChildren;
                 case FamilyCollectionMode.EntireFamily:
-                    return ExpandFamilyMode.EntireFamily;
+                    return ExpandFamilyMode.Full;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(familyMode), familyMode, "Enum value is not implemented");
             }

@@ -135,7 +135,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
 
 					using (ILegalReviewClient client = clientFactory(new Uri(lr.Uri)))
 					{
-						ValidateQueriesResult result = client.ValidateQueries(new ValidateQueriesRequest(lr.Matters, rawQueries));
+						ValidateQueriesResponse result = client.ValidateQueries(new ValidateQueriesRequest(lr.Matters, rawQueries));
 
 						foreach (var queryError in result.InvalidQueries.NullSafe())
 						{
@@ -205,12 +205,13 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
 			                {
 				                // Impersonation of the hosting service account applies only while
 				                // the settings are being configured; during execution the client
-				                // is created under the current thread identity or the stored token
-				                // credentials. The using block undoes the impersonation once the
-				                // client exists.
-				                var disposable = ImpersonateUnderServiceAccountIfRequired(settings.ImpersonateServiceUser && collectorSecurityContext == LrCollectorSecurityContext.Configuration);
+				                // runs under the current thread identity or the stored token
+				                // credentials. The client is handed out in a proxy that impersonates
+				                // around each service call, and the using block undoes the
+				                // impersonation once the client exists.
+				                Amib.Threading.Func<IDisposable> impersonate = () => ImpersonateUnderServiceAccountIfRequired(settings.ImpersonateServiceUser && collectorSecurityContext == LrCollectorSecurityContext.Configuration);
 
-				                using (disposable)
+				                using (impersonate())
 				                {
 					                if (useTokenCredentials)
 					                {
@@ -221,7 +222,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
 						                Logger.Info($"Using DefaultNetworkCredentials of account " + Thread.CurrentPrincipal.Identity.Name);
 					                }
 
-					                return LegalReviewClient.Create(serviceUrl, credentials, TimeSpan.FromSeconds(settings.PerformanceSettings.WebRequestTimeout));
+					                return new LegalReviewClientDecoratorProxy(LegalReviewClient.Create(serviceUrl, credentials, TimeSpan.FromSeconds(settings.PerformanceSettings.WebRequestTimeout)), impersonate);
 				                }
 			                };
 

@@ -186,8 +186,12 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
                     {
                         data = ReadDataNextPage(cancellationToken, out batchSize);
                         // Waiting on SendAsync applies back-pressure, so no new page is fetched
-                        // while the pipeline is full.
-                        recordsExtractorBlock.SendAsync(data, cancellationToken).Wait(cancellationToken);
+                        // while the pipeline is full. A declined page means the pipeline has
+                        // faulted, so no further page is fetched and the fault surfaces below.
+                        var sent = recordsExtractorBlock.SendAsync(data, cancellationToken);
+                        sent.Wait(cancellationToken);
+                        if (!sent.Result)
+                            break;
                     } while (data.Records.Length >= batchSize);
                 }
                 catch (Exception ex)
@@ -222,20 +226,20 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
             context.InitMatterContext(matterDefinition);
 
             // Any family mode that is not listed here falls back to the entire family.
-            ExpandFamilyMode famMode = ExpandFamilyMode.FamilyEntire;
+            ExpandFamilyMode famMode = ExpandFamilyMode.Full;
             switch (context.GlobalSettings.FamilyMode)
             {
                 case FamilyCollectionMode.NoFamily:
-                    famMode = ExpandFamilyMode.FamilyNone;
+                    famMode = ExpandFamilyMode.None;
                     break;
                 case FamilyCollectionMode.WithChildren:
-                    famMode = ExpandFamilyMode.FamilyDescendants;
+                    famMode = ExpandFamilyMode.ToChildren;
                     break;
                 case FamilyCollectionMode.WithParents:
-                    famMode = ExpandFamilyMode.FamilyAncestors;
+                    famMode = ExpandFamilyMode.ToParent;
                     break;
                 case FamilyCollectionMode.EntireFamily:
-                    famMode = ExpandFamilyMode.FamilyEntire;
+                    famMode = ExpandFamilyMode.Full;
                     break;
             }
             Logger.Info(string.Format("Family mode: {0}", famMode));
@@ -474,8 +478,9 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
         private void CheckCollectFields(string[] documentsResponseFields, List<CollectedFieldInfo> contextFieldsToCollect)
         {
             // Only fields that came back in the response are checked. Two of them with the same
-            // CollectionAlias would overwrite each other, so this throws.
-            var filteredCollectorFields = contextFieldsToCollect.Where(x => documentsResponseFields.Contains(x.FieldName)).GroupBy(x => x.CollectionAlias).ToList();
+            // CollectionAlias would overwrite each other, so this throws. Names are compared
+            // without regard to case.
+            var filteredCollectorFields = contextFieldsToCollect.Where(x => documentsResponseFields.Contains(x.FieldName, StringComparer.OrdinalIgnoreCase)).GroupBy(x => x.CollectionAlias).ToList();
             var identicalAliases = filteredCollectorFields.Where(x => x.Count() > 1);
             if (identicalAliases.Any())
             {

@@ -129,8 +129,9 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
                     var cd = ContentDispositionHeaderValue.Parse(
                         webClient.ResponseHeaders["content-disposition"]);
 
-                    // use cd.FileNameStar if cd.FileName is null
-                    var fileName = Path.GetFileName(cd.FileName ?? cd.FileNameStar);
+                    // use cd.FileNameStar if cd.FileName is null; FileName keeps the quotes of a
+                    // quoted name, so they are trimmed
+                    var fileName = Path.GetFileName((cd.FileName ?? cd.FileNameStar)?.Trim('"'));
                     if (string.IsNullOrEmpty(fileName))
                         throw new InvalidDataException("Can't get a file name for url " + fileUrl);
                     var path = Path.Combine(storedImagePath, fileName);

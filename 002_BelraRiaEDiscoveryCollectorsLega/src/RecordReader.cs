@@ -89,12 +89,12 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
 
 		public static Dictionary<string, int> InitFieldsMap(string[] responseFields)
 		{
-			Dictionary<string, int> map = new Dictionary<string, int>();
+			Dictionary<string, int> map = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 
 			for(int i = 0; i < responseFields.Length; ++i) 
 			{
-				// Add throws on a duplicate field name, so the response field list must hold
-				// unique names.
+				// Names are matched without regard to case, as the request is lower-cased. Add throws
+				// on a duplicate field name, so the response field list must hold unique names.
 				map.Add(responseFields[i], i);
 			}
 

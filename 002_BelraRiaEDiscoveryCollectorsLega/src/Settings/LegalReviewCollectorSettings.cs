@@ -4,17 +4,16 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Web.Script.Serialization;
-using BelraRia.EDiscovery.Collectors.Common.Processing.MetaData;
 using BelraRia.EDiscovery.Collectors.LegalReview.Metadata;
 using BelraRia.EDiscovery.Collectors.LegalReview.Util;
 using BelraRia.EDiscovery.Collectors.LegalReview.Editor;
 using BelraRia.EDiscovery.Common.Constants;
-using BelraRia.EDiscovery.Common.Processing.SettingEditors;
+using BelraRia.EDiscovery.Common.Processing;
 using BelraRia.EDiscovery.Common.Tools;
 using BelraRia.EDiscovery.Common.Tools.Extensions;
 using BelraRia.EDiscovery.Processors.Interface;
 using BelraRia.EDiscovery.Processors.Interface.DataTypes;
-using Constants = BelraRia.EDiscovery.Collectors.LegalReview.Util.Constants;
+using Constants = BelraRia.EDiscovery.Collectors.LegalReview.Settings.Constants;
 
 namespace BelraRia.EDiscovery.Collectors.LegalReview.Settings
 {
@@ -109,11 +108,12 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Settings
 			InitFields(config);
 			var overridden = config.GetStringValue(Constants.OverriddenMetadataHashFields, throwIfNotExist: true);
 			// An empty or missing value falls back to three default hash fields; entries are split
-			// on ';', empty ones are dropped and each is trimmed and lowercased.
+			// on ';', each is trimmed and lowercased and empty ones are dropped.
 			if (overridden.IsNullOrEmpty()) { overridden = "zz_lr_uri;zz_lr_matter_id;source_ep"; }
 			OverriddenMetadataHashFields = overridden
 				.Split(new[] {';'}, StringSplitOptions.RemoveEmptyEntries)
 				.Select(s => s.SafeTrimLower())
+				.Where(s => s.IsNotNullOrEmpty())
 				.ToList();
         }
 
@@ -170,9 +170,8 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Settings
 
 			// Only properties of type LegalReviewCollectorProperty are kept; other property kinds
 			// from the extractor are dropped silently.
-			var extractedProperties = settings
-				.GetStringValue(CollectorSettings.SettingExtractedProperties, throwIfNotExist: false)
-				.CreateMetaDataExtractor()
+			var extractedProperties = LegalReviewCollectorMetadataExtractor.CreateMetaDataExtractor(settings
+				.GetStringValue(CollectorSettings.SettingExtractedProperties, throwIfNotExist: false))
 				.Properties
 				.OfType<LegalReviewCollectorProperty>()
 				.ToList();

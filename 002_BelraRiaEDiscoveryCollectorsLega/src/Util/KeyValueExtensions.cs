@@ -28,11 +28,11 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 		}
 
 		/// <summary>
-		/// Returns the trimmed value. When allowMissingOrEmpty is false, a missing key or a blank
-		/// value throws. When it is true, a missing key returns null and a blank value returns an
-		/// empty string.
+		/// Returns the trimmed value. When throwIfNotExist is true, a missing key throws; when it is
+		/// false, a missing key returns null. A blank value returns null, so the typed readers give
+		/// their default for it.
 		/// </summary>
-		internal static string GetStringValue(this Dictionary<string, string> settings, string settingName, bool allowMissingOrEmpty = false)
+		internal static string GetStringValue(this Dictionary<string, string> settings, string settingName, bool throwIfNotExist = true)
 		{
 			string value = null;
 			bool found = settings.TryGetValue(settingName, out value);
@@ -43,7 +43,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 				value = value.Trim();
 			}
 
-			if (!allowMissingOrEmpty)
+			if (throwIfNotExist)
 			{
 				if (!found)
 				{
@@ -53,15 +53,11 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 
 					throw new KeyValueException(error);
 				}
+			}
 
-				if (string.IsNullOrWhiteSpace(value))
-				{
-					string error = string.Format("Setting '{0}' has empty value", settingName);
-
-					logger.ErrorFormat("GetStringValue - {0}", error);
-
-					throw new KeyValueException(error);
-				}
+			if (string.IsNullOrWhiteSpace(value))
+			{
+				value = null;
 			}
 
 			// Values whose setting names look secret are logged as "***" so tokens and passwords
@@ -71,15 +67,15 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 			return value;
 		}
 
-		internal static bool GetBooleanValue(this Dictionary<string, string> settings, string settingName, bool allowMissingOrEmpty = false, bool defaultValue = false)
+		internal static bool GetBooleanValue(this Dictionary<string, string> settings, string settingName, bool throwIfNotExist = true, bool defaultValue = false)
 		{
-			string value = GetStringValue(settings, settingName, allowMissingOrEmpty);
+			string value = GetStringValue(settings, settingName, throwIfNotExist);
 
 			bool result = defaultValue;
 
-			// Parsing is skipped only when blanks are allowed and the value is blank. In that case
-			// the default is kept.
-			if (!allowMissingOrEmpty || !string.IsNullOrWhiteSpace(value)) 
+			// Parsing is skipped when the value is missing or blank. In that case the default is
+			// kept.
+			if (!string.IsNullOrWhiteSpace(value)) 
 			{
 				// bool.TryParse accepts "true" and "false" in any case, but not "1" or "yes".
 				if (!bool.TryParse(value, out result))
@@ -96,16 +92,16 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 		}
 
 		/// <summary>
-		/// With blanks allowed, a missing or empty setting yields defaultValue, which is -1 unless
-		/// the caller passes another.
+		/// A blank setting, or a missing one when throwIfNotExist is false, yields defaultValue,
+		/// which is -1 unless the caller passes another.
 		/// </summary>
-		internal static int GetIntegerValue(this Dictionary<string, string> settings, string settingName, bool allowMissingOrEmpty = false, int defaultValue = -1)
+		internal static int GetIntegerValue(this Dictionary<string, string> settings, string settingName, bool throwIfNotExist = true, int defaultValue = -1)
 		{
-			string value = GetStringValue(settings, settingName, allowMissingOrEmpty);
+			string value = GetStringValue(settings, settingName, throwIfNotExist);
 
 			int result = defaultValue;
 
-			if (!allowMissingOrEmpty || !string.IsNullOrWhiteSpace(value))
+			if (!string.IsNullOrWhiteSpace(value))
 			{
 				if (!int.TryParse(value, out result))
 				{
@@ -120,15 +116,15 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 			return result;
 		}
 
-		internal static int GetPositiveIntegerValue(this Dictionary<string, string> settings, string settingName, bool allowMissingOrEmpty = false)
+		internal static int GetPositiveIntegerValue(this Dictionary<string, string> settings, string settingName, bool throwIfNotExist = true)
 		{
-			string value = GetStringValue(settings, settingName, allowMissingOrEmpty);
+			string value = GetStringValue(settings, settingName, throwIfNotExist);
 
 			int result = -1;
 
-			if (!allowMissingOrEmpty || !string.IsNullOrWhiteSpace(value))
+			if (!string.IsNullOrWhiteSpace(value))
 			{
-				// Rejects zero and negatives: "0" and "-5" throw, "1" passes. An allowed blank
+				// Rejects zero and negatives: "0" and "-5" throw, "1" passes. A blank value
 				// returns -1.
 				if (!int.TryParse(value, out result) || result < 1)
 				{
@@ -144,15 +140,15 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 		}
 
 		/// <summary>
-		/// An allowed missing or empty setting returns -1.
+		/// A blank setting, or an allowed missing one, returns -1.
 		/// </summary>
-		internal static long GetLongValue(this Dictionary<string, string> settings, string settingName, bool allowMissingOrEmpty = false)
+		internal static long GetLongValue(this Dictionary<string, string> settings, string settingName, bool throwIfNotExist = true)
 		{
-			string value = GetStringValue(settings, settingName, allowMissingOrEmpty);
+			string value = GetStringValue(settings, settingName, throwIfNotExist);
 
 			long result = -1;
 
-			if (!allowMissingOrEmpty || !string.IsNullOrWhiteSpace(value))
+			if (!string.IsNullOrWhiteSpace(value))
 			{
 				if (!long.TryParse(value, out result))
 				{
@@ -167,13 +163,13 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 			return result;
 		}
 
-		internal static double GetDoubleValue(this Dictionary<string, string> settings, string settingName, bool allowMissingOrEmpty = false, double defaultValue = 0)
+		internal static double GetDoubleValue(this Dictionary<string, string> settings, string settingName, bool throwIfNotExist = true, double defaultValue = 0)
 		{
-			string value = GetStringValue(settings, settingName, allowMissingOrEmpty);
+			string value = GetStringValue(settings, settingName, throwIfNotExist);
 
 			double result = defaultValue;
 
-			if (!allowMissingOrEmpty || !string.IsNullOrWhiteSpace(value)) 
+			if (!string.IsNullOrWhiteSpace(value)) 
 			{
 				// Uses the current culture, so the decimal separator depends on the machine: "1.5"
 				// or "1,5".
@@ -190,13 +186,13 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 			return result;
 		}
 
-		internal static DateTime GetDateTimeValue(this Dictionary<string, string> settings, string settingName, bool allowMissingOrEmpty = false)
+		internal static DateTime GetDateTimeValue(this Dictionary<string, string> settings, string settingName, bool throwIfNotExist = true)
 		{
-			string value = GetStringValue(settings, settingName, false);
+			string value = GetStringValue(settings, settingName, throwIfNotExist);
 
 			DateTime result = DateTime.MinValue;
 
-			if (!allowMissingOrEmpty || !string.IsNullOrWhiteSpace(value))
+			if (!string.IsNullOrWhiteSpace(value))
 			{
 				// Exactly eight digits, year then month then day, parsed with the invariant
 				// culture. Nothing else is accepted.
@@ -213,13 +209,13 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 			return result;
 		}
 
-		internal static FileDateRangeType GetFileDateRangeTypeValue(this Dictionary<string, string> settings, string settingName, bool allowMissingOrEmpty = false)
+		internal static FileDateRangeType GetFileDateRangeTypeValue(this Dictionary<string, string> settings, string settingName, bool throwIfNotExist = true)
 		{
-			string value = GetStringValue(settings, settingName, false);
+			string value = GetStringValue(settings, settingName, throwIfNotExist);
 
 			FileDateRangeType result = default(FileDateRangeType);
 
-			if (!allowMissingOrEmpty || !string.IsNullOrWhiteSpace(value))
+			if (!string.IsNullOrWhiteSpace(value))
 			{
 				// The enum's TryParse also accepts numeric strings, including numbers that match
 				// no named member.
@@ -240,13 +236,13 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 		/// Parsing is done by SettingInfo for the DateRange type. Any exception it throws is
 		/// replaced by KeyValueException, so the inner cause is lost.
 		/// </summary>
-		internal static DateRange GetDateRangeValue(this Dictionary<string, string> settings, string settingName, bool allowMissingOrEmpty = false)
+		internal static DateRange GetDateRangeValue(this Dictionary<string, string> settings, string settingName, bool throwIfNotExist = true)
 		{
-			string value = GetStringValue(settings, settingName, false);
+			string value = GetStringValue(settings, settingName, throwIfNotExist);
 
 			DateRange result = null;
 
-			if (!allowMissingOrEmpty || !string.IsNullOrWhiteSpace(value))
+			if (!string.IsNullOrWhiteSpace(value))
 			{
 				try 
 				{
@@ -347,7 +343,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 
 		internal static int GetIntegerValue(this PropertySet properties, string propertyName, bool allowMissingOrEmpty = false)
 		{
-			string value = GetStringValue(properties, propertyName);
+			string value = GetStringValue(properties, propertyName, allowMissingOrEmpty);
 
 			int result = -1;
 
@@ -368,7 +364,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 
 		internal static int GetPositiveIntegerValue(this PropertySet properties, string settingName, bool allowMissingOrEmpty = false)
 		{
-			string value = GetStringValue(properties, settingName);
+			string value = GetStringValue(properties, settingName, allowMissingOrEmpty);
 
 			int result = -1;
 
@@ -410,7 +406,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 
 		internal static DateTime GetDateTimeValue(this PropertySet properties, string propertyName, bool allowMissingOrEmpty = false)
 		{
-			string value = GetStringValue(properties, propertyName);
+			string value = GetStringValue(properties, propertyName, allowMissingOrEmpty);
 
 			DateTime result = DateTime.MinValue;
 
@@ -432,7 +428,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Util
 
 		internal static FileDateRangeType GetFileDateRangeTypeValue(this PropertySet properties, string settingName, bool allowMissingOrEmpty = false)
 		{
-			string value = GetStringValue(properties, settingName);
+			string value = GetStringValue(properties, settingName, allowMissingOrEmpty);
 
 			FileDateRangeType result = default(FileDateRangeType);
 

@@ -72,9 +72,8 @@ namespace BelraRia.Tests.Tools
 			var cache = new ConcurrentCache<int, string>(new LruCacheBehaviourCustomRemoval<string>(TimeSpan.FromMilliseconds(200), removal));
 			cache.AddOrUpdate(1, "pinned");
 			cache.AddOrUpdate(2, "free");
-			Assert.True(WaitUntil(() => cache.Size == 1));
+			Assert.True(WaitUntil(() => { lock (removal.CleanedUp) return cache.Size == 1 && removal.CleanedUp.Contains("free"); }));
 			Assert.True(cache.TryGetValue(1, out _));
-			lock (removal.CleanedUp) Assert.Contains("free", removal.CleanedUp);
 		}
 
 		[Fact]
