@@ -405,6 +405,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
                 // Errors thrown by the handler are logged and swallowed, so one bad callback does
                 // not fault docCollectBlock and stop the pipeline.
                 raiseDocumentCollected(args);
+                Interlocked.Increment(ref collected);
                 if (args.Exception != null)
                 {
                     Logger.Error(string.Format("Document with original id={0} was collected with error", document.OriginalId), args.Exception);
