@@ -18,8 +18,8 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
         /// <param name="hash">The hash code, which must agree with <paramref name="equals"/>.</param>
         public LambdaComparer(Func<object, object, bool> equals, Func<object, int> hash)
         {
-            this.equals = equals ?? throw new ArgumentNullException(nameof(equals));
-            this.hash = hash ?? throw new ArgumentNullException(nameof(hash));
+            this.equals = equals;
+            this.hash = hash;
         }
 
         /// <summary>

@@ -50,7 +50,10 @@ namespace BelraRia.LargePaths
                 return UncLongPathPrefix + path.Substring(UncPathPrefix.Length, path.Length - UncPathPrefix.Length);
             }
             // The prefix only takes a full path, so a relative one is made full first.
-            if (!Path.IsPathRooted(path)) path = Path.GetFullPath(path);
+            if (!Path.IsPathRooted(path))
+            {
+                path = Path.GetFullPath(path);
+            }
             return LongPathPrefix + path;
         }
 

@@ -11,12 +11,10 @@ namespace BelraRia.EDiscovery.Processors.Interface
         {
             Name = name;
             Description = description;
-            SupportsConcurrency = supportsConcurrency;
         }
 
         public string Name { get; }
         public string Description { get; }
-        public bool SupportsConcurrency { get; }
 
         public List<SettingInfo> SettingNames { get; } = new List<SettingInfo>();
     }

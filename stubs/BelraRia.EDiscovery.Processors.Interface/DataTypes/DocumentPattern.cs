@@ -45,7 +45,6 @@ namespace BelraRia.EDiscovery.Processors.Interface.DataTypes
 
         public static DocumentPattern Parse(XElement xDocumentPattern)
         {
-            if (xDocumentPattern == null) throw new ArgumentNullException(nameof(xDocumentPattern));
             if (xDocumentPattern.Name != DocumentPatternTag)
             {
                 throw new InvalidOperationException("Cannot parse xml: root is unrecognized. Should be: " + DocumentPatternTag);

@@ -25,8 +25,6 @@ namespace BelraRia.EDiscovery.Processors.Interface.DataTypes
             PossibleValues = options == null
                 ? new List<DataPair<string, string>>()
                 : options.Select(o => new DataPair<string, string>(o.Key, o.Value)).ToList();
-            Description = description;
-            DisplayName = displayName;
         }
 
         public string Name { get; }
@@ -35,8 +33,6 @@ namespace BelraRia.EDiscovery.Processors.Interface.DataTypes
         public string DefaultValue { get; }
         public SettingFlags Flags { get; set; }
         public List<DataPair<string, string>> PossibleValues { get; set; }
-        public string Description { get; }
-        public string DisplayName { get; }
         public bool IsValueRequired { get; set; }
 
         /// <summary>

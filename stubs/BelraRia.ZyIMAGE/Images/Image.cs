@@ -12,12 +12,9 @@ namespace BelraRia.ZyIMAGE.Images
 {
 	public sealed class Image : IDisposable
 	{
-		private Image(FileType fileType)
+		private Image()
 		{
-			FileType = fileType;
 		}
-
-		public FileType FileType { get; }
 
 		public ImagePages Pages { get; } = new ImagePages();
 
@@ -26,7 +23,7 @@ namespace BelraRia.ZyIMAGE.Images
 		/// </summary>
 		public static Image Open(Stream stream)
 		{
-			var result = new Image(FileType.Tiff);
+			var result = new Image();
 			using (var source = System.Drawing.Image.FromStream(stream))
 			{
 				var dimension = new FrameDimension(source.FrameDimensionsList.First());
@@ -41,11 +38,11 @@ namespace BelraRia.ZyIMAGE.Images
 		}
 
 		/// <summary>
-		/// An empty image of the given type, to add pages to.
+		/// An empty image to add pages to; TIFF is the only type.
 		/// </summary>
 		public static Image New(FileType fileType)
 		{
-			return new Image(fileType);
+			return new Image();
 		}
 
 		/// <summary>
@@ -67,10 +64,6 @@ namespace BelraRia.ZyIMAGE.Images
 
 		private void WritePages(Stream stream, string mode)
 		{
-			if (FileType != FileType.Tiff)
-			{
-				throw new NotSupportedException("Only TIFF output is supported");
-			}
 			using (Tiff tiff = Tiff.ClientOpen("stream", mode, stream, new OpenTiffStream()))
 			{
 				if (tiff == null)

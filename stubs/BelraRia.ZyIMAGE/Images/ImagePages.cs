@@ -1,6 +1,5 @@
 // Stand-in for the platform imaging library's page list (ZyIMAGE.Images): the pages of an image in
 // order; Add keeps a copy, so the caller may dispose the page it added.
-using System;
 using System.Collections.Generic;
 
 namespace BelraRia.ZyIMAGE.Images
@@ -15,10 +14,6 @@ namespace BelraRia.ZyIMAGE.Images
 
 		public void Add(ImagePage page)
 		{
-			if (page == null)
-			{
-				throw new ArgumentNullException(nameof(page));
-			}
 			pages.Add(page.GetCopy());
 		}
 
