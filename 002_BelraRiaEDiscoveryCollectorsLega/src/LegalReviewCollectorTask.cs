@@ -321,7 +321,10 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
                     processed.Add(processedDocument);
             }
 
-            var successfullyCollected = processed.Where(d => d.IsCollectedSuccessfully).ToList();
+            // Each document is collected once per collection source: those already collected are
+            // dropped here, before the family grouping, and every other one is registered.
+            var successfullyCollected = processed.Where(d => d.IsCollectedSuccessfully
+                && !context.Deduplicator.CheckIfDocumentWasCollected(d.OriginalId, context.CollectionSourceKey)).ToList();
             var failedCollected = processed.Where(d => !d.IsCollectedSuccessfully);
             var familyRoots = successfullyCollected.Where(d => d.IsFamilyRoot).ToList();
             var sourceFamilies = new HashSet<long>();
@@ -494,11 +497,6 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
         private bool IsCollectionNeeded(CollectedDocument document)
         {
             if (document == null)
-                return false;
-
-            // Documents already collected under this source key are skipped before the
-            // DocumentFound event is raised, so handlers never see them.
-            if (context.Deduplicator.CheckIfDocumentWasCollected(document.OriginalId, context.CollectionSourceKey))
                 return false;
 
             var args = new DocumentFoundEventArgs(document);

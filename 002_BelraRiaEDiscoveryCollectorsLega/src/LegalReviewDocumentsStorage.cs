@@ -159,8 +159,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
                 throw new InvalidDataException("Image name '" + relativeName + "' is not a relative name inside the document folder");
             }
 
-            // A backslash is used to join because these are Windows file paths.
-            return folder + '\\' + relativeName;
+            return Path.Combine(folder, relativeName);
         }
         #endregion
     }

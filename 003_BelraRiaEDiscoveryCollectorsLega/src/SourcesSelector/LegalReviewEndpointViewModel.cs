@@ -75,8 +75,16 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
       get { return MatterSelectors.All(x => x.SelectedMatter != null); }
     }
 
+    /// <summary>
+    /// A source that is not user-selectable is offered no matters, so it keeps its stored ones.
+    /// </summary>
     public List<long> GetSelectedMatters()
     {
+      if (!IsUserSelectable)
+      {
+        return (source.Matters ?? new List<long>()).ToList();
+      }
+
       return MatterSelectors.Where(x => x.SelectedMatter != null).Select(x => x.SelectedMatterId).ToList();
     }
 

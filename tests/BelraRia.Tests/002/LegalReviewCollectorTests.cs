@@ -29,9 +29,10 @@ namespace BelraRia.Tests.LegalReview
         static readonly string SampleData = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ReviewServer).Assembly.CodeBase).LocalPath), "SampleData");
 
         // Matter 7: a family of three levels; 8: an Id field spelt "DocID" and two fields with one
-        // index name; 12 and 2: a document 1 each.
+        // index name; 12 and 2: a document 1 each; 9: a family a.eml > a1.txt, a2.txt > a2x.txt.
         static readonly string Matters = "<matters>"
             + Matter(7, "docid", "", Doc(1, 0, "mail.eml"), Doc(2, 1, "memo.txt"), Doc(3, 2, "notes 3.txt"))
+            + Matter(9, "docid", "", Doc(1, 0, "a.eml"), Doc(2, 1, "a1.txt"), Doc(3, 1, "a2.txt"), Doc(4, 3, "a2x.txt"))
             + Matter(8, "DocID", "<field name='Custodian' index='Owner'/><field name='Author' index='Owner'/>",
                 Doc(1, 0, "a.txt", "<Custodian>Jane Doe</Custodian><Author>Ann Smith</Author>"))
             + Matter(12, "docid", "", Doc(1, 0, "a.txt")) + Matter(2, "docid", "", Doc(1, 0, "b.txt")) + "</matters>";
@@ -45,7 +46,7 @@ namespace BelraRia.Tests.LegalReview
             data = Path.Combine(root, "data");
             Directory.CreateDirectory(data);
             File.WriteAllText(Path.Combine(data, "Matters.xml"), Matters);
-            foreach (string name in new[] { "mail.eml", "memo.txt", "notes 3.txt", "a.txt", "b.txt" })
+            foreach (string name in new[] { "mail.eml", "memo.txt", "notes 3.txt", "a.txt", "b.txt", "a.eml", "a1.txt", "a2.txt", "a2x.txt" })
             {
                 File.WriteAllText(Path.Combine(data, name), name);
             }
@@ -217,14 +218,16 @@ namespace BelraRia.Tests.LegalReview
             }
         }
 
-        [Fact]
-        public void CollectFolderDownloadsTheFilesAndImages()
+        [Theory]
+        [InlineData("true")]
+        [InlineData("false")]
+        public void CollectFolderDownloadsOrCopiesTheFilesAndImages(string download)
         {
             using (var server = new ReviewServer(SampleData, FreePort()))
             {
                 string url = server.Url.ToString();
                 Dictionary<string, string> config = Config(url, new long[] { 2 }, "*");
-                config[Constants.CollectUsingDownloadMethod] = "true";
+                config[Constants.CollectUsingDownloadMethod] = download;
 
                 Run run = Collect(config);
 
@@ -233,6 +236,23 @@ namespace BelraRia.Tests.LegalReview
                 Assert.All(run.Files, file => Assert.Equal(File.ReadAllBytes(Path.Combine(SampleData, "Natives", "2", Path.GetFileName(file))), File.ReadAllBytes(file)));
                 var common = run.Collected.Single().Document.MetaData.Common;
                 Assert.Equal(new[] { url, "2", "10", "01", "Ann Smith" }, new[] { "zz_lr_uri", "zz_lr_matter_id", "source_family", "source_ep", "author" }.Select(n => common[n]));
+            }
+        }
+
+        [Theory]
+        [InlineData("name:a.eml", "name:a*", "a.eml a1.txt a2.txt a2x.txt")]
+        [InlineData("name:a*", "name:a2x.txt", "a.eml(a1.txt, a2.txt, a2x.txt)")]
+        public void DocumentMatchedByTwoQueriesIsCollectedOnce(string first, string second, string documents)
+        {
+            using (var server = new ReviewServer(data, FreePort()))
+            {
+                Dictionary<string, string> config = Config(server.Url.ToString(), new long[] { 9 }, "");
+                config[Constants.Queries] = LegalReviewCollectorSettings.BuildQueriesConfigXml(new[] { first, second });
+
+                Run run = Collect(config);
+
+                Assert.Equal("", Errors(run));
+                Assert.Equal(documents, run.Documents);
             }
         }
 

@@ -61,6 +61,28 @@ namespace BelraRia.Tests.LegalReviewEditor
         }
 
         [Fact]
+        public void FixedSourceKeepsItsStoredMattersWhenAnotherSourceChanges()
+        {
+            var vm = new EditorViewModel { Settings = SourcesSetting() };
+            vm.Value = LegalReviewSourceList.ToXml(new LegalReviewSourceList
+            {
+                Items = new List<LegalReviewSource>
+                {
+                    new LegalReviewSource { Uri = Uri, Matters = new List<long> { 1 }, IsUserSelectable = true },
+                    new LegalReviewSource { Uri = "http://lr-fixed/", Matters = new List<long> { 5, 6 }, IsUserSelectable = false },
+                },
+            });
+            vm.OnViewLoaded();
+
+            vm.Endpoints[0].MatterSelectors.Single().SelectedMatterId = 2;
+
+            var items = LegalReviewSourceList.CreateFromXml(vm.Value).Items;
+            Assert.Equal(new List<long> { 2 }, items[0].Matters);
+            Assert.Equal(new List<long> { 5, 6 }, items[1].Matters);
+            Assert.False(items[1].IsUserSelectable);
+        }
+
+        [Fact]
         public void MatterChosenInOneSelectorIsDisabledInTheOthers()
         {
             var vm = LoadedEditor(1, 2);
