@@ -57,13 +57,13 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
             Interlocked.Increment(ref filesInOneFolder);
             // A new folder is needed when the current one is full, none exists yet, or
             // DestinationDirectory was changed after the last folder was created.
-            if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory))
+            if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
             {
                 lock (createFolderLock)
                 {
                     // Checked again inside the lock because another thread may already have
                     // switched folders while this one waited.
-                    if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory))
+                    if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
                     {
                         lastFolderName = CreateUniqueFolder();
                         // Reset after the folder switch to one, the current file, which goes into the
@@ -87,11 +87,11 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
         public string GetUniqueFilePath(string fileName)
         {
             Interlocked.Increment(ref filesInOneFolder);
-            if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory))
+            if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
             {
                 lock (createFolderLock)
                 {
-                    if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory))
+                    if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
                     {
                         lastFolderName = CreateUniqueFolder();
                         Interlocked.Exchange(ref filesInOneFolder, 1);

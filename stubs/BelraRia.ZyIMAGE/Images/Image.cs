@@ -46,11 +46,17 @@ namespace BelraRia.ZyIMAGE.Images
 		}
 
 		/// <summary>
-		/// Writes the pages as a new TIFF at the start of the stream.
+		/// Writes the pages as a new TIFF to the stream. The TIFF is made in memory first, since the
+		/// writer reads it back and the caller's stream may be write-only.
 		/// </summary>
 		public void SaveToStream(Stream stream)
 		{
-			WritePages(stream, "w");
+			using (var buffer = new MemoryStream())
+			{
+				WritePages(buffer, "w");
+				buffer.WriteTo(stream);
+			}
+			stream.Flush();
 		}
 
 		/// <summary>

@@ -25,7 +25,11 @@ namespace BelraRia.ZyIMAGE.Images
 		internal static Bitmap CopyOf(System.Drawing.Image image)
 		{
 			var copy = new Bitmap(image);
-			copy.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+			// An image with no stored resolution keeps the bitmap's default.
+			if (image.HorizontalResolution > 0 && image.VerticalResolution > 0)
+			{
+				copy.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+			}
 			return copy;
 		}
 

@@ -33,6 +33,16 @@ namespace BelraRia.Tests.CollectorsCommon
 				Assert.StartsWith(temp.Path, first);
 				Assert.True(Directory.Exists(Path.GetDirectoryName(first)));
 				Assert.EndsWith(".tif", helper.GetUniqueFilePathWithExtenstion(".tif"));
+
+				// A new destination whose name starts like the last one still gets its own folders.
+				string volume = Path.Combine(temp.Path, "volume");
+				foreach (Func<string> next in new Func<string>[] { () => helper.GetUniqueFilePath("b.txt"), () => helper.GetUniqueFilePathWithExtenstion(".tif") })
+				{
+					helper.DestinationDirectory = volume + "-moved";
+					Assert.StartsWith(volume + "-moved" + Path.DirectorySeparatorChar, next());
+					helper.DestinationDirectory = volume;
+					Assert.StartsWith(volume + Path.DirectorySeparatorChar, next());
+				}
 			}
 		}
 

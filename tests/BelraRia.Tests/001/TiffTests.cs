@@ -19,7 +19,7 @@ namespace BelraRia.Tests.CollectorsCommon
 			RetryHelper.InitializeRetryHelper(3, TimeSpan.FromMilliseconds(1));
 		}
 
-		private static string Png(TempFolder temp, string name, int width, Color color)
+		private static string Png(TempFolder temp, string name, int width, Color color, ImageFormat format = null)
 		{
 			string path = Path.Combine(temp.Path, name);
 			using (var bitmap = new Bitmap(width, 8))
@@ -28,7 +28,7 @@ namespace BelraRia.Tests.CollectorsCommon
 				{
 					graphics.Clear(color);
 				}
-				bitmap.Save(path, ImageFormat.Png);
+				bitmap.Save(path, format ?? ImageFormat.Png);
 			}
 			return path;
 		}
@@ -63,6 +63,11 @@ namespace BelraRia.Tests.CollectorsCommon
 
 				Assert.Equal(new[] { "12 ffff0000" }, Pages(Path.Combine(temp.Path, "a.tif")));
 				Assert.Equal(new[] { "12 ffff0000" }, Pages(Path.Combine(temp.Path, "b.tif")));
+
+				string threePages = Path.Combine(temp.Path, "three.tif");
+				TiffHelper.MergeToMultipageTiffZyImage(new[] { png, png, png }, threePages, 1, TimeSpan.Zero, File.OpenRead);
+				TiffHelper.ConvertToTiffZyImageX(threePages, Path.Combine(temp.Path, "c.tif"));
+				Assert.Equal(new[] { "12 ffff0000", "12 ffff0000", "12 ffff0000" }, Pages(Path.Combine(temp.Path, "c.tif")));
 			}
 		}
 
@@ -71,16 +76,23 @@ namespace BelraRia.Tests.CollectorsCommon
 		{
 			using (var temp = new TempFolder())
 			{
-				string[] inputs = { Png(temp, "1.png", 10, Color.Red), Png(temp, "2.png", 11, Color.Lime), Png(temp, "3.png", 12, Color.Blue) };
+				string twoPages = Path.Combine(temp.Path, "two.tif");
+				TiffHelper.MergeToMultipageTiffZyImage(new[] { Png(temp, "1.png", 10, Color.Red), Png(temp, "2.png", 11, Color.Lime) }, twoPages, 1, TimeSpan.Zero, File.OpenRead);
+				// A BMP, a TIFF that ConvertToTiffZyImage wrote and a placeholder store no resolution.
+				string converted = Path.Combine(temp.Path, "4.tif");
+				TiffHelper.ConvertToTiffZyImage(Png(temp, "4.png", 13, Color.Yellow), converted);
+				string dummy = Path.Combine(temp.Path, "dummy.tif");
+				new TiffHelper().CreateDummy(dummy);
+				string[] inputs = { twoPages, Png(temp, "3.bmp", 12, Color.Blue, ImageFormat.Bmp), converted, dummy };
 				string merged = Path.Combine(temp.Path, "merged.tif");
 				string split = Directory.CreateDirectory(Path.Combine(temp.Path, "split")).FullName;
 
 				TiffHelper.MergeToMultipageTiffZyImage(inputs, merged, 2, TimeSpan.FromMilliseconds(1), File.OpenRead);
 				string[] pages = TiffHelper.SplitMultipageTiff(merged, "DOC1", split);
 
-				var expected = new[] { "10 ffff0000", "11 ff00ff00", "12 ff0000ff" };
+				var expected = new[] { "10 ffff0000", "11 ff00ff00", "12 ff0000ff", "13 ffffff00", "320 ffffffff" };
 				Assert.Equal(expected, Pages(merged));
-				Assert.Equal(new[] { "DOC1_0001.tif", "DOC1_0002.tif", "DOC1_0003.tif" }, pages.Select(Path.GetFileName));
+				Assert.Equal(Enumerable.Range(1, 5).Select(i => "DOC1_000" + i + ".tif"), pages.Select(Path.GetFileName));
 				Assert.All(pages, p => Assert.Equal(split, Path.GetDirectoryName(p)));
 				Assert.Equal(expected, pages.SelectMany(Pages));
 			}
