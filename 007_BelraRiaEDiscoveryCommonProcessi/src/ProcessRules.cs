@@ -35,9 +35,7 @@ namespace BelraRia.EDiscovery.Common.Processing
 		/// <returns>New immutable list of indexed documents.</returns>
 		public IEnumerable<DocumentProcessingStepPattern> GetAllIndexedDocuments()
 		{
-			// The live set is returned, so callers see later changes and must not modify it or
-			// enumerate it while it is being changed.
-			return indexing;
+			return indexing.ToList().AsReadOnly();
 		}
 
 		/// <summary>
@@ -106,7 +104,7 @@ namespace BelraRia.EDiscovery.Common.Processing
 		/// <returns></returns>
 		public IEnumerable<DocumentProcessingStepPattern> GetAllDeletedDocuments()
 		{
-			return deleting;
+			return deleting.ToList().AsReadOnly();
 		}
 
 		/// <summary>
@@ -173,7 +171,7 @@ namespace BelraRia.EDiscovery.Common.Processing
 		/// <returns>New immutable list of all processing rules.</returns>
 		public IEnumerable<DocumentProcessingRule> GetAllProcessingRules()
 		{
-			return processing;
+			return processing.ToList().AsReadOnly();
 		}
 
 		/// <summary>

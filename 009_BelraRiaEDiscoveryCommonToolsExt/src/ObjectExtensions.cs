@@ -155,6 +155,14 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
                 return typeof(DateTime).GetHashCode();
             }
 
+            // Numbers of different types that SmartEquals converts into each other hash by their
+            // value as a double; a char by its code, a bool as 0 or 1.
+            var typeCode = System.Convert.GetTypeCode(obj1);
+            if (typeCode >= TypeCode.Boolean && typeCode <= TypeCode.Decimal)
+            {
+                return System.Convert.ToDouble(obj1 is char ? (int)(char)obj1 : obj1).GetHashCode();
+            }
+
             return obj1.GetHashCode();
         }
 

@@ -115,6 +115,8 @@ namespace BelraRia.LargePaths
 			// For a root such as "C:\" or "/" there is no parent, so null is returned.
 			if (path.EndsWith(@":\") || path == "/") return null; //Root-directory only
 			string parent = path.Substring(0, path.LastIndexOfAny(new char[] { '/', '\\' }));
+			// A share root such as "\\server\share" has no parent either: "\\server" is no folder.
+			if (parent.StartsWith(@"\\") && parent.LastIndexOf('\\') == 1) return null;
 			// "C:" alone is drive-relative, so the separator is put back to give the root "C:\" (or "/").
 			if (parent.EndsWith(":") || parent.Length == 0) parent = parent + Path.DirectorySeparatorChar;
 			return new LargePathDirectoryInfo(LargePathConverter.ToNormalPath(parent));

@@ -30,13 +30,13 @@ namespace BelraRia.EDiscovery.Common.Processing.MetaData
 		}
 
 		/// <summary>
-		/// A missing key yields default(T), which is null for reference types, so Exists is false
-		/// and the field is left out.
+		/// A missing key yields null, so the field is left out.
 		/// </summary>
 		public override string GetValue(Dictionary<string, T> source)
 		{
 			T value = default(T);
-			source.TryGetValue(Name, out value);
+			if (!source.TryGetValue(Name, out value))
+				return null;
 			return GetStringValue(value);
 		}
 	}

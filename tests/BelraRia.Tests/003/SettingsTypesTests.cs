@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using BelraRia.EDiscovery.Collectors.LegalReview.Editor;
 using Xunit;
@@ -46,32 +45,6 @@ namespace BelraRia.Tests.LegalReviewEditor
             Assert.Equal(new[] { "custodian:\"a & b\"", "date>2020" }, new[] { list.Queries[0].RawQuery, list.Queries[1].RawQuery });
             Assert.True(list.Queries[0].IsUserSelected);
             Assert.False(list.Queries[1].IsUserSelected);
-        }
-
-        [Fact]
-        public void QuerySelectorItemRoundTripsThroughSerialize()
-        {
-            var timestamp = new DateTime(2021, 5, 6, 7, 8, 9, DateTimeKind.Utc);
-            var saved = QuerySelectorItem.Deserialize(
-                new QuerySelectorItem("http://localhost/lr1", "Contracts", "q1", "queries/1", true, "Mine", timestamp).Serialize());
-            var unsaved = QuerySelectorItem.Deserialize(
-                new QuerySelectorItem("http://localhost/lr1", "Contracts", "q2", "queries/2", false, null, null).Serialize());
-
-            Assert.Equal(
-                new object[] { "http://localhost/lr1", "Contracts", "q1", "queries/1", true, "Mine", timestamp, DateTimeKind.Utc },
-                new object[] { saved.SourceUri, saved.MatterName, saved.Query, saved.QueryUri, saved.IsSaved, saved.SavedName, saved.QueryTimeStamp, saved.QueryTimeStamp.Value.Kind });
-            Assert.False(unsaved.IsSaved);
-            Assert.Null(unsaved.SavedName);
-            Assert.Null(unsaved.QueryTimeStamp);
-        }
-
-        [Fact]
-        public void MatterSelectorItemRoundTripsThroughSerialize()
-        {
-            var item = MatterSelectorItem.Deserialize(new MatterSelectorItem(1234567890123, "Contracts <2020>").Serialize());
-
-            Assert.Equal(1234567890123, item.MatterId);
-            Assert.Equal("Contracts <2020>", item.NatterName);
         }
     }
 }

@@ -100,6 +100,9 @@ namespace BelraRia.Tests.Processing
 			var values = DictionaryMetaDataExtractor<object>.CreateMetaDataExtractor(Fields("Owner", "Size", "Skip"))
 				.GetMetaData(new Dictionary<string, object> { { "Owner", "ann" }, { "Skip", 1 } });
 			Assert.Equal(new Dictionary<string, string> { { "owner", "ann" } }, values);
+			// A missing key of a value-type dictionary is left out too, not read as 0.
+			Assert.Equal(new Dictionary<string, string> { { "size", "7" } }, DictionaryMetaDataExtractor<long>.CreateMetaDataExtractor(Fields("Owner", "Size"))
+				.GetMetaData(new Dictionary<string, long> { { "Size", 7 } }));
 
 			var mail = new Mail { Owner = new Person { Name = "ann" }, To = new List<Person> { new Person { Name = "bob" }, new Person { Name = "cy" } } };
 			Assert.Equal(new Dictionary<string, string> { { "owner", "ann" }, { "to", "bob; cy" } },

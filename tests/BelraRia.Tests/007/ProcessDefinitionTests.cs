@@ -48,6 +48,17 @@ namespace BelraRia.Tests.Processing
 			Assert.Equal(new[] { exe }, definition.GetInvalidIndexingRules());
 			Assert.Equal(new[] { exe }, definition.GetInvalidDeletingRules());
 			Assert.Equal(new[] { new DocumentProcessingRule(Txt, "Unzip") }, definition.GetInvalidProcessingRules());
+
+			// The lists are copies: one taken keeps its entries when the rules change, and the
+			// rules reported can be removed while going through them.
+			var indexed = definition.Rules.GetAllIndexedDocuments();
+			definition.Rules.SetIndexed(Csv, true);
+			Assert.Equal(2, indexed.Count());
+			foreach (var document in definition.GetInvalidIndexingRules()) definition.Rules.SetIndexed(document, false);
+			foreach (var document in definition.GetInvalidDeletingRules()) definition.Rules.SetDeleted(document, false);
+			foreach (var rule in definition.GetInvalidProcessingRules()) definition.Rules.SetProcessedBy(rule.Document, rule.ProcessorId, false);
+			Assert.Empty(definition.GetInvalidIndexingRules().Concat(definition.GetInvalidDeletingRules()));
+			Assert.Empty(definition.GetInvalidProcessingRules());
 		}
 
 		[Fact]

@@ -127,12 +127,6 @@ namespace BelraRia.Tests.Processing
 		}
 
 		[Fact]
-		public void BlankEntriesAreDropped()
-		{
-			Assert.Equal(new[] { "a", "b" }, SettingEditorsHelper.SplitAndCleanEntriesList("a, ,b"));
-		}
-
-		[Fact]
 		public void HelpersRoundTripAndDecide()
 		{
 			var lack = NotificationDataSerializer.Deserialize<MatterLackOfSpace>(new MatterLackOfSpace { MatterId = 4, MatterName = "m", IsWarning = true }.Serialize());

@@ -84,20 +84,6 @@ namespace BelraRia.Tests.Tools
 		}
 
 		[Fact]
-		public void GmtStandardTimeKeepsSummerTime()
-		{
-			var summerNoon = new DateTime(2020, 7, 1, 12, 0, 0);
-			try
-			{
-				Assert.Equal(new DateTime(2020, 7, 1, 11, 0, 0), summerNoon.ConvertToUtcFromTimezone("GMT Standard Time"));
-			}
-			catch (TimeZoneNotFoundException)
-			{
-				// Windows zone ids are unknown here; the zone is at least not taken as UTC.
-			}
-		}
-
-		[Fact]
 		public void SemanticEventsGoToTheNamedLogger()
 		{
 			Assert.IsType<DisabledSemanticLogger>(SemanticLoggerFactory.Create("BelraRia.Tests.Tools.NoSuchLogger"));

@@ -26,6 +26,15 @@ namespace BelraRia.Tests.ToolsExtensions
 			Assert.True(ObjectExtensions.SmartEquals(new[] { "A", "b" }, "a"));
 			Assert.False(ObjectExtensions.SmartEquals(new[] { 1, 2 }, new[] { 2, 1 }));
 			Assert.False(ObjectExtensions.SmartEquals("a", "b"));
+			AssertSmartEqual(new DateTime(2020, 1, 1, 10, 0, 50), new DateTime(2020, 1, 1, 10, 1, 10));
+			AssertSmartEqual(" ", null);
+			Assert.False(ObjectExtensions.SmartEquals(6L, 5.5));
+			Assert.False(ObjectExtensions.SmartEquals(5.5, 6L));
+			Assert.False(ObjectExtensions.SmartEquals(5, new DateTime(2020, 1, 1)));
+			Assert.False(ObjectExtensions.SmartEquals(1, long.MaxValue));
+			// Numbers of different types that are equal hash alike.
+			var smart = new LambdaComparer(ObjectExtensions.SmartEquals, ObjectExtensions.SmartGetHashCode);
+			Assert.Equal(2, new object[] { 5, (short)5, 5.0, "A", "a" }.Distinct(smart).Count());
 		}
 
 		private class Base { public string Name { get; set; } }
@@ -115,17 +124,6 @@ namespace BelraRia.Tests.ToolsExtensions
 		}
 
 		// Slips
-
-		[Fact]
-		public void SmartEqualsAndHashAgree()
-		{
-			AssertSmartEqual(new DateTime(2020, 1, 1, 10, 0, 50), new DateTime(2020, 1, 1, 10, 1, 10));
-			AssertSmartEqual(" ", null);
-			Assert.False(ObjectExtensions.SmartEquals(6L, 5.5));
-			Assert.False(ObjectExtensions.SmartEquals(5.5, 6L));
-			Assert.False(ObjectExtensions.SmartEquals(5, new DateTime(2020, 1, 1)));
-			Assert.False(ObjectExtensions.SmartEquals(1, long.MaxValue));
-		}
 
 		[Fact]
 		public void AddSpacesCamelHumpsKeepsLeadingWord()

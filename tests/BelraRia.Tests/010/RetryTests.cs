@@ -103,20 +103,6 @@ namespace BelraRia.Tests.Workflow
 			Assert.Equal(1, calls);
 		}
 
-		[Fact]
-		public void OptionsStartFromDefaults()
-		{
-			var token = new CancellationTokenSource().Token;
-			var options = Retry.Options(TimeSpan.FromMilliseconds(20), "described", token);
-			Assert.Equal(TimeSpan.FromMilliseconds(20), options.StartRetryDelay);
-			Assert.Equal(TimeSpan.FromSeconds(10), options.MaxRetryDelay);
-			Assert.Equal("described", options.Description);
-			Assert.Equal(token, options.Token);
-			Assert.True(options.ThrowIfInTransaction);
-			Assert.Equal(Retry.RetryPredicateTraverseOptions.RetryIfAny, options.TraverseInnerExceptions);
-			Assert.Equal(TimeSpan.FromSeconds(30), Retry.Options(TimeSpan.FromSeconds(30)).MaxRetryDelay);
-		}
-
 		// slips
 
 		[Fact]

@@ -157,6 +157,7 @@ namespace BelraRia.Tests.LargePaths
             Assert.Equal(Path.GetFullPath("a/b"), LargePathDirectory.GetParent("a/b/c").FullName);
             Assert.Equal("/", LargePathDirectory.GetParent(top).FullName);
             Assert.Null(LargePathDirectory.GetParent("/"));
+            Assert.Null(LargePathDirectory.GetParent(@"\\server\share"));
         }
 
         [Fact]
