@@ -47,6 +47,15 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
         public string DestinationDirectory { get; set; }
 
         /// <summary>
+        /// <see cref="DestinationDirectory"/> with one trailing separator, so a folder of a sibling whose
+        /// name starts the same ("volume-moved" for "volume") does not count as inside it.
+        /// </summary>
+        private string DestinationDirectoryPrefix
+        {
+            get { return DestinationDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar; }
+        }
+
+        /// <summary>
         /// Will create a unique string combination of a directory structure which represents the destination directory and a file name with lower case guid plus extension
         /// as the filename. The file will not be created by this method.
         /// </summary>
@@ -57,13 +66,13 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
             Interlocked.Increment(ref filesInOneFolder);
             // A new folder is needed when the current one is full, none exists yet, or
             // DestinationDirectory was changed after the last folder was created.
-            if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
+            if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectoryPrefix))
             {
                 lock (createFolderLock)
                 {
                     // Checked again inside the lock because another thread may already have
                     // switched folders while this one waited.
-                    if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
+                    if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectoryPrefix))
                     {
                         lastFolderName = CreateUniqueFolder();
                         // Reset after the folder switch to one, the current file, which goes into the
@@ -87,11 +96,11 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
         public string GetUniqueFilePath(string fileName)
         {
             Interlocked.Increment(ref filesInOneFolder);
-            if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
+            if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectoryPrefix))
             {
                 lock (createFolderLock)
                 {
-                    if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
+                    if (filesInOneFolder > MaxFilesInOneFolder || string.IsNullOrEmpty(lastFolderName) || !lastFolderName.StartsWith(DestinationDirectoryPrefix))
                     {
                         lastFolderName = CreateUniqueFolder();
                         Interlocked.Exchange(ref filesInOneFolder, 1);
