@@ -106,11 +106,14 @@ namespace BelraRia.EDiscovery.Common.Dataflow
 				{
 					// Only low-priority offers wait for room, polling every 100 ms and counting
 					// both queues; high-priority items skip the bound, so the total can go over
-					// it.
+					// it. The wait releases the lock, so high-priority offers and Complete go on,
+					// and an offer still waiting when completion starts is declined.
 					while (dataflowBlockOptions.BoundedCapacity != DataflowBlockOptions.Unbounded && (lowPriorityQueue.Count + highPriorityQueue.Count) >= dataflowBlockOptions.BoundedCapacity)
 					{
 						dataflowBlockOptions.CancellationToken.ThrowIfCancellationRequested();
-						Thread.Sleep(100);
+						Monitor.Wait(completionStartedWaitHandle, 100);
+						if (completionStartedWaitHandle.IsSet)
+							return DataflowMessageStatus.DecliningPermanently;
 					}
 
 					lowPriorityQueue.Enqueue(messageValue);
@@ -190,6 +193,14 @@ namespace BelraRia.EDiscovery.Common.Dataflow
 
 		public void Dispose()
 		{
+			// Completing stops the pump once the queues are drained; the events go with it.
+			Complete();
+			completionTasks[1].ContinueWith(_ =>
+			{
+				highPriorityDataIsAvailable.Dispose();
+				lowPriorityDataIsAvailable.Dispose();
+				completionStartedWaitHandle.Dispose();
+			});
 		}
 	}
 }

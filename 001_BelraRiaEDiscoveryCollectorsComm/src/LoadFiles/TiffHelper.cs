@@ -75,13 +75,13 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
 						}
 					}
 
-					using (var destinationStream = LargePathFile.OpenWrite(destinationFile))
+					RetryHelper.ExecuteWithRetry(() =>
 					{
-						RetryHelper.ExecuteWithRetry(() =>
+						using (var destinationStream = LargePathFile.OpenWrite(destinationFile))
 						{
 							outFile.SaveToStream(destinationStream);
-						}, $"Save tif image to {destinationFile}", typeof(UnauthorizedAccessException));
-					}
+						}
+					}, $"Save tif image to {destinationFile}", typeof(UnauthorizedAccessException));
 				}
 			}
 		}

@@ -107,6 +107,22 @@ namespace BelraRia.Tests.CollectorsCommon
 		}
 
 		[Fact]
+		public void AttachmentRangeOfHyphenatedIdsLinksUnderTheFirstId()
+		{
+			XDocument schema = SchemaUtil.GetFieldsXmlDoc(new[] { Layout[0], new FieldDescriptor(FieldType.Text | FieldType.AttachmentRange, "RANGE", null) });
+			var builder = new DocumentTreeBuilder<string>(schema);
+			var errors = new List<Exception>();
+			builder.ErrorAction = errors.Add;
+			var context = new DataRecordContext("load.dat", new RecordDescriptor(SchemaUtil.GetFields(schema)));
+			foreach (string id in new[] { "AB-0001", "AB-0002" })
+				builder.Add(new DataRecord(new Dictionary<string, string> { ["DOCID"] = id, ["RANGE"] = "AB-0001 - AB-0002" }, context, 1));
+
+			Assert.Empty(errors);
+			Assert.Null(builder.Tree.CompleteAndCollectTree("AB-0001", "parent doc"));
+			Assert.Equal("AB-0001", builder.Tree.CompleteAndCollectTree("AB-0002", "child doc").Id);
+		}
+
+		[Fact]
 		public void FamilyTreeAttachesDetachedNodesAndReportsCompleteFamilies()
 		{
 			var tree = new DocumentFamilyTree<string>();

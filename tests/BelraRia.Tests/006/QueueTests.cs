@@ -118,6 +118,28 @@ namespace BelraRia.Tests.Dataflow
 		}
 
 		[Fact]
+		public void PriorityBufferTakesHighPriorityWhileLowPriorityWaitsForRoom()
+		{
+			var target = new GatedTarget();
+			var buffer = new PriorityBufferBlock<int>(target.Block, (h, v, s) => v >= 100, new DataflowBlockOptions { BoundedCapacity = 1 });
+			buffer.Post(1);
+			Assert.True(target.Started.Wait(5000));
+			buffer.Post(2);
+			buffer.Post(3);
+			var low = Task.Run(() => buffer.Post(4));
+			Thread.Sleep(50);
+
+			Assert.True(Task.Run(() => buffer.Post(100)).Wait(2000));
+			Assert.False(low.IsCompleted);
+			target.Gate.Set();
+
+			Assert.True(low.Result);
+			buffer.Complete();
+			Assert.True(buffer.Completion.Wait(5000));
+			Assert.Equal(new[] { 1, 2, 100, 3, 4 }, target.Received);
+		}
+
+		[Fact]
 		public void PriorityBufferDeliversQueuedItemsOnComplete()
 		{
 			var target = new GatedTarget();

@@ -110,9 +110,10 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles.TreeBuilder
 
 			// Its first listed field is the parent id
 			string[] attachRange = record[fieldNameAttachmentRange].Split('-');
-			// A range like "DOC1 - DOC5" links the record under DOC1; the first record of a family
-			// names itself, so it becomes the root.
-			tree.AddNode(attachRange[0].Trim(), docId);
+			// A range like "DOC1 - DOC5" links the record under DOC1; both ids hold as many hyphens,
+			// so "AB-1 - AB-5" links it under AB-1. The first record of a family names itself, so it
+			// becomes the root.
+			tree.AddNode(string.Join("-", attachRange, 0, Math.Max(1, attachRange.Length / 2)).Trim(), docId);
 		}
 
 		private void AddRecordByAttachmentBeginEnd(DataRecord record)
