@@ -37,7 +37,8 @@ namespace BelraRia.EDiscovery.Common.Processing
         [DllImport("Kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern bool CreateHardLink(string lpFileName, string lpExistingFileName, IntPtr lpSecurityAttributes);
 
-        [DllImport("kernel32.dll", SetLastError = true)]
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool CreateSymbolicLink(string lpSymlinkFileName, string lpTargetFileName, int dwFlags);
 
         #region Creation
@@ -96,10 +97,9 @@ namespace BelraRia.EDiscovery.Common.Processing
             if (originalFile.Length != copiedFile.Length)
             {
                 Thread.Sleep(waitForWorkingAroundFileCopyVerificationErrorsMs);
-                // The second length check re-reads the source through a new System.IO FileInfo
-                // rather than the earlier LargePathFileInfo. The message logs both source lengths
-                // as "Original={2}|{4}".
-                var fi = new FileInfo(originalFileName);
+                // The second length check re-reads the source through a new LargePathFileInfo, so
+                // a long path works too. The message logs both source lengths as "Original={2}|{4}".
+                var fi = new LargePathFileInfo(originalFileName);
                 if (fi.Length != copiedFile.Length)
                 {
                     Logger.Error(string.Format("Copying {0} to temp folder failed, {1} has different length (Original={2}|{4}, Copied={3})", originalFileName, targetFileName, originalFile.Length, copiedFile.Length, fi.Length));
@@ -316,9 +316,10 @@ namespace BelraRia.EDiscovery.Common.Processing
                     try
                     {
                         // Probe listing: an unreadable subfolder is dropped here instead of
-                        // failing the whole enumeration later.
+                        // failing the whole enumeration later. A junction or directory link is not
+                        // followed, so files outside the folder are not listed (nor deleted).
                         LargePathDirectory.GetFiles(folder);
-                        foldersStack.Push(folder);
+                        if ((LargePathDirectory.GetAttributes(folder) & FileAttributes.ReparsePoint) == 0) foldersStack.Push(folder);
                     }
                     catch { }
                 }

@@ -82,8 +82,9 @@ namespace BelraRia.EDiscovery.Common.Processing
 
         /// <summary>
         /// On exit the folder is renamed with a trailing underscore and not deleted; a later
-        /// process exiting deletes all such renamed folders first. Every failure is logged and then
-        /// swallowed by the outer catch.
+        /// process exiting deletes all such renamed folders first. A renamed folder that can't be
+        /// deleted is logged and skipped; any other failure is logged and then swallowed by the
+        /// outer catch.
         /// </summary>
         private static void DeleteCacheFolder()
         {
@@ -106,7 +107,6 @@ namespace BelraRia.EDiscovery.Common.Processing
                             catch (Exception ex)
                             {
                                 Logger.Warn("Failed to delete " + dir, ex);
-                                throw;
                             }
                         }
                     }

@@ -493,6 +493,7 @@ namespace BelraRia.EDiscovery.Common.Workflow {
 				}
 				isDisposed = true;
 				tokenSource.Cancel();
+				tokenSource.Dispose();
 				var disposable = implementation as IDisposable;
 				if(disposable != null) {
 					disposable.Dispose();

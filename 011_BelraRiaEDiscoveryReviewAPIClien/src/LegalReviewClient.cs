@@ -133,8 +133,8 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
         /// <inheritdoc />
         public void Dispose()
         {
-            // Dispose(true) disposes the proxy. The finalizer passes false and touches no managed
-            // state.
+            // Dispose(true) closes the proxy, or aborts it when it is faulted. The finalizer passes
+            // false and touches no managed state.
             GC.SuppressFinalize(this);
             Dispose(true);
         }
@@ -143,11 +143,8 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
         {
             if (disposing)
             {
-                var disposable = facade as IDisposable;
-                if (disposable != null)
-                {
-                    disposable.Dispose();
-                }
+                // A faulted proxy throws on Dispose and stays allocated, so it is aborted instead.
+                CloseOrAbort();
             }
         }
 

@@ -36,7 +36,7 @@ namespace BelraRia.LargePaths
 			// Directory must contain at least one back- or forward slash
 			if (path.IndexOfAny(new char[] { '/', '\\' }) < 0) throw new ArgumentException();
 			//Ignore trailing slashes
-			while (path.LastIndexOfAny(new char[] { '/', '\\' }) == path.Length) path = path.Substring(0, path.Length-1);
+			while (path.LastIndexOfAny(new char[] { '/', '\\' }) == path.Length - 1) path = path.Substring(0, path.Length-1);
 			//Create parent directories is they do not exist
 			string parent = path.Substring(0, path.LastIndexOfAny(new char[] { '/', '\\' }));
 			// Recursion stops at the first ancestor that Exists reports as present, so parents get
@@ -68,13 +68,14 @@ namespace BelraRia.LargePaths
 
 		/// <summary>
 		/// Depth first: subdirectories are emptied and removed, then files are deleted, and only
-		/// then can the now-empty directory itself be removed.
+		/// then can the now-empty directory itself be removed. A junction or directory link inside
+		/// is removed itself, not emptied, so its target outside the tree is left alone.
 		/// </summary>
 		public static void Delete(string path, bool recursive)
 		{
 			if (recursive)
 			{
-				foreach (string directory in GetDirectories(path)) Delete(directory, true);
+				foreach (string directory in GetDirectories(path)) Delete(directory, (GetAttributes(directory) & FileAttributes.ReparsePoint) == 0);
 				foreach (string file in GetFiles(path)) LargePathFile.Delete(file);
 			}
 			Delete(path);

@@ -9,11 +9,10 @@ namespace BelraRia.EDiscovery.Common.Processing.SpaceMonitoring
     private readonly IFreeSpaceMonitor freeSpaceMonitor;
     private readonly string tempPath;
     /// <summary>
-    /// Static, so one temp monitor exists per process across all instances, while the lock is per
-    /// instance.
+    /// Static, so one temp monitor exists per process across all instances, and so is its lock.
     /// </summary>
     private static IFreeSpaceInfo currentMachineTempSpaceInfo;
-    private readonly object syncRoot = new object();
+    private static readonly object syncRoot = new object();
 
 
     public TempSpaceMonitor(IFreeSpaceMonitor freeSpaceMonitor, string tempPath = null)

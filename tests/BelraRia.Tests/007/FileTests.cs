@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using BelraRia.EDiscovery.Common.Processing;
 using BelraRia.EDiscovery.Common.Processing.Document;
 using Xunit;
@@ -10,6 +11,9 @@ namespace BelraRia.Tests.Processing
 	public class FileTests : IDisposable
 	{
 		readonly string dir = Path.Combine(Path.GetTempPath(), "t007_" + Guid.NewGuid().ToString("N"));
+
+		[DllImport("libc")]
+		static extern int symlink(string target, string linkPath);
 
 		public FileTests()
 		{
@@ -68,6 +72,19 @@ namespace BelraRia.Tests.Processing
 			Assert.False(Directory.Exists(Path.Combine(dir, "x")));
 			service.DeleteFileSilently(source);
 			Assert.False(File.Exists(source));
+		}
+
+		[Fact]
+		public void DeleteFolderRecursivelyLeavesTheTargetOfALinkInsideAlone()
+		{
+			Directory.CreateDirectory(Path.Combine(dir, "out"));
+			File.WriteAllText(Path.Combine(dir, "out", "keep.txt"), "k");
+			Directory.CreateDirectory(Path.Combine(dir, "x"));
+			Assert.Equal(0, symlink(Path.Combine(dir, "out"), Path.Combine(dir, "x", "link")));
+			// The LargePaths stand-in does not remove a link to a non-empty folder as kernel32 does,
+			// so only the target is checked.
+			Record.Exception(() => new FileSystemService().DeleteFolderRecursively(Path.Combine(dir, "x")));
+			Assert.True(File.Exists(Path.Combine(dir, "out", "keep.txt")));
 		}
 
 		[Fact]

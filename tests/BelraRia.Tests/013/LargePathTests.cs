@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using BelraRia.LargePaths;
 using Xunit;
@@ -20,6 +21,9 @@ namespace BelraRia.Tests.LargePaths
         {
             Directory.Delete(root, true);
         }
+
+        [DllImport("libc")]
+        private static extern int symlink(string target, string linkPath);
 
         private string At(params string[] parts) => Path.Combine(new[] { root }.Concat(parts).ToArray());
 
@@ -89,6 +93,20 @@ namespace BelraRia.Tests.LargePaths
             Assert.Equal(time, LargePathDirectory.GetLastWriteTimeUtc(deep));
             LargePathDirectory.Delete(At("d"), true);
             Assert.False(Directory.Exists(At("d")));
+        }
+
+        [Fact]
+        public void RecursiveDelete_LeavesTheTargetOfALinkInsideAlone()
+        {
+            Directory.CreateDirectory(At("out"));
+            File.WriteAllText(At("out", "keep.txt"), "k");
+            Directory.CreateDirectory(At("tree"));
+            Assert.Equal(0, symlink(At("out"), At("tree", "link")));
+
+            // The stand-in's RemoveDirectory does not remove a link to a non-empty folder as
+            // kernel32 does, so only the target is checked.
+            Record.Exception(() => LargePathDirectory.Delete(At("tree"), true));
+            Assert.True(File.Exists(At("out", "keep.txt")));
         }
 
         [Fact]
