@@ -72,6 +72,8 @@ namespace BelraRia.Win32
             return Run(() =>
             {
                 if (!Directory.Exists(path)) return File.Exists(path) ? ERROR_DIRECTORY : NotFound(path);
+                // A directory link is removed itself, whatever its target holds.
+                if ((File.GetAttributes(path) & FileAttributes.ReparsePoint) != 0) { File.Delete(path); return 0; }
                 if (Directory.EnumerateFileSystemEntries(path).Any()) return ERROR_DIR_NOT_EMPTY;
                 Directory.Delete(path);
                 return 0;

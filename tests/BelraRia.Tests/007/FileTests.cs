@@ -81,9 +81,8 @@ namespace BelraRia.Tests.Processing
 			File.WriteAllText(Path.Combine(dir, "out", "keep.txt"), "k");
 			Directory.CreateDirectory(Path.Combine(dir, "x"));
 			Assert.Equal(0, symlink(Path.Combine(dir, "out"), Path.Combine(dir, "x", "link")));
-			// The LargePaths stand-in does not remove a link to a non-empty folder as kernel32 does,
-			// so only the target is checked.
-			Record.Exception(() => new FileSystemService().DeleteFolderRecursively(Path.Combine(dir, "x")));
+			new FileSystemService().DeleteFolderRecursively(Path.Combine(dir, "x"));
+			Assert.False(Directory.Exists(Path.Combine(dir, "x")));
 			Assert.True(File.Exists(Path.Combine(dir, "out", "keep.txt")));
 		}
 

@@ -103,9 +103,8 @@ namespace BelraRia.Tests.LargePaths
             Directory.CreateDirectory(At("tree"));
             Assert.Equal(0, symlink(At("out"), At("tree", "link")));
 
-            // The stand-in's RemoveDirectory does not remove a link to a non-empty folder as
-            // kernel32 does, so only the target is checked.
-            Record.Exception(() => LargePathDirectory.Delete(At("tree"), true));
+            LargePathDirectory.Delete(At("tree"), true);
+            Assert.False(Directory.Exists(At("tree")));
             Assert.True(File.Exists(At("out", "keep.txt")));
         }
 
