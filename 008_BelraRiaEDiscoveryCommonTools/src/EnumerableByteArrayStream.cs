@@ -68,8 +68,10 @@ namespace BelraRia.EDiscovery.Common.Tools
 
         public override void Close()
         {
-            // Closing cancels the shared token source, which signals whoever produces the blocks.
+            // Closing cancels the shared token source, which signals whoever produces the blocks,
+            // and disposes the source enumerator, so an iterator's finally blocks run.
             cancellationTokenSource.Cancel();
+            sourceData.Dispose();
             base.Close();
         }
 

@@ -38,8 +38,12 @@ namespace BelraRia.EDiscovery.Common.Tools
 				else
 					hasHandle = mutex.WaitOne(timeOut, false);
 
+				// The caller gets no object to dispose, so the handle is closed before throwing.
 				if (hasHandle == false)
+				{
+					mutex.Dispose();
 					throw new TimeoutException("Timeout waiting for exclusive access on SingleInstance");
+				}
 			}
 			catch (AbandonedMutexException)
 			{

@@ -162,9 +162,10 @@ namespace BelraRia.EDiscovery.Common.Tools
 				}
 			}
 			// Generic type names carry an arity suffix after '`', e.g. "List`1", which is cut off
-			// before the arguments are appended. Nested generic types whose own name has no '`'
-			// would make IndexOf return -1 and Substring throw.
-			StringBuilder sb = new StringBuilder( type.Name.Substring( 0, type.Name.IndexOf( '`' ) ) );
+			// before the arguments are appended. A type nested in a generic type may have no '`'
+			// in its own name, e.g. "KeyCollection", which is then kept whole.
+			int aritySuffix = type.Name.IndexOf( '`' );
+			StringBuilder sb = new StringBuilder( aritySuffix < 0 ? type.Name : type.Name.Substring( 0, aritySuffix ) );
 			sb.Append( '<' );
 			bool first = true;
 			foreach ( Type t in type.GetGenericArguments() )

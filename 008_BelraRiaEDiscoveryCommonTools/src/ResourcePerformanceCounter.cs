@@ -80,9 +80,10 @@ namespace BelraRia.EDiscovery.Common.Tools
 		}
 
 		/// <summary>
-		/// Substring match, so a database name matches any instance containing it.
+		/// Whole-name match, since each instance is one database and a name such as "Docs" is also
+		/// contained in "DocsArchive".
 		/// </summary>
-		protected override bool InstancePredicate(string instance, string targetInstance) => instance.Contains(targetInstance);
+		protected override bool InstancePredicate(string instance, string targetInstance) => instance == targetInstance;
 
 		private static string ToCounterString(SqlCounter counterType)
 		{

@@ -36,6 +36,8 @@ namespace BelraRia.EDiscovery.Common.Tools
 
 		private void WriteLongCounterValues(object state)
 		{
+			// The process object keeps its first reading until refreshed.
+			process.Refresh();
 			// Bytes to megabytes, e.g. 157286400 bytes gives 150.
 			var memoryUse = (process.PrivateMemorySize64 / 1024) / 1024;
 

@@ -170,10 +170,11 @@ namespace BelraRia.EDiscovery.Common.Tools
                 }
 
                 // Flushes remaining items, even an empty list, before closing the queue so nothing
-                // pending is lost; repeated calls do nothing.
+                // pending is lost, then releases the timer; repeated calls do nothing.
                 this.timer.Change(Int32.MaxValue, Int32.MaxValue);
                 AddItemsToBlockingCollection();
                 this.blockingCollection.CompleteAdding();
+                this.timer.Dispose();
             }
         }
 
@@ -181,6 +182,12 @@ namespace BelraRia.EDiscovery.Common.Tools
         {
             lock (this.timerLockObject)
             {
+                // A callback that waited for the lock while adding was completed leaves the
+                // released timer alone.
+                if (IsAddingCompleted)
+                {
+                    return;
+                }
                 this.timer.Change(Int32.MaxValue, Int32.MaxValue);
                 if (items.Any())
                 {

@@ -70,7 +70,7 @@ namespace BelraRia.EDiscovery.Common.Tools.Cache
                 }
             }
 
-            // Removal runs after the lock is released, since removal takes the same lock again.
+            // Removal runs after this scan; the handler checks each item again before removing it.
             return result;
         }
 
@@ -110,9 +110,17 @@ namespace BelraRia.EDiscovery.Common.Tools.Cache
         {
             try
             {
-                foreach (var expiredItem in GetExpiredItems())
+                foreach (ExpirationCacheItem expiredItem in GetExpiredItems())
                 {
-                    RemoveItemFromCache(expiredItem.Key);
+                    // Checked again under the lock, so an item touched or replaced since the scan
+                    // stays.
+                    lock (Sync)
+                    {
+                        if (expiredItem.ExpirationTime < DateTime.Now && SortedItemsBySerialNumber.ContainsKey(expiredItem.Serial))
+                        {
+                            RemoveItemFromCache(expiredItem.Key);
+                        }
+                    }
                 }
             }
             catch (Exception exception)
@@ -124,6 +132,11 @@ namespace BelraRia.EDiscovery.Common.Tools.Cache
                 // Restarted even after an error so expiration keeps running.
                 cleaningExpirationTimer.Start();
             }
+        }
+
+        public override void Dispose()
+        {
+            cleaningExpirationTimer.Dispose();
         }
     }
 }

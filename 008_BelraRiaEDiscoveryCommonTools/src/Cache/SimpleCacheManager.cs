@@ -98,7 +98,7 @@ namespace BelraRia.EDiscovery.Common.Tools.Cache
             return list;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
         }
     }

@@ -61,11 +61,11 @@ namespace BelraRia.EDiscovery.Common.Tools.PathBrowsing
 			// thread, so the two queries overlap.
 			method.BeginInvoke(SecondaryService, (r) =>
 			{
-				// A failing source is logged and counted as empty, so the other source alone still
-				// gives an answer.
+				// A failing source, also one whose names fail while read here, is logged and counted
+				// as empty, so the other source alone still gives an answer.
 				try
 				{
-					secondaryResult = method.EndInvoke(r);
+					secondaryResult = method.EndInvoke(r)?.ToList();
 				}
 				catch (Exception e)
 				{
@@ -80,7 +80,7 @@ namespace BelraRia.EDiscovery.Common.Tools.PathBrowsing
 
 			try
 			{
-				primaryResult = method(PrimaryService);
+				primaryResult = method(PrimaryService)?.ToList();
 			}
 			catch (Exception e)
 			{
@@ -91,6 +91,7 @@ namespace BelraRia.EDiscovery.Common.Tools.PathBrowsing
 			// secondaryResult is written by the callback, so it can only be read after Set; this
 			// waits even when the primary failed.
 			secondaryCompletedEvent.WaitOne();
+			secondaryCompletedEvent.Dispose();
 
 			return MergeResults(primaryResult, secondaryResult);
 		}

@@ -123,7 +123,7 @@ namespace BelraRia.EDiscovery.Common.Tools.PathBrowsing
  
 				if (result == 0)
 				{
-					for (int i = 0; i < totalEntries; i++)
+					for (int i = 0; i < entriesRead; i++)
 					{
 						// Entry i lies at bufPtr + i * size. With a 16-byte struct on 64-bit,
 						// entry 2 starts at byte 32. The name is copied out, so it survives the

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 namespace BelraRia.EDiscovery.Common.Tools.PathBrowsing
@@ -107,7 +108,7 @@ namespace BelraRia.EDiscovery.Common.Tools.PathBrowsing
 
 			int ret = NetShareEnum(serverName, 1, ref bufPtr, MAX_PREFERRED_LENGTH, ref entriesread, ref totalentries, ref resume_handle);
 
-			// Any nonzero status returns null instead of throwing.
+			// Any nonzero status is thrown with its code and system message.
 			if (ret == NERR_Success)
 			{
 				IntPtr currentPtr = bufPtr;
@@ -123,7 +124,7 @@ namespace BelraRia.EDiscovery.Common.Tools.PathBrowsing
 				return shareInfos;
 			}
 			else
-				return null;
+				throw new Win32Exception(ret);
 		}
 	}
 }

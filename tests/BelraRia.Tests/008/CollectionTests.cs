@@ -48,6 +48,17 @@ namespace BelraRia.Tests.Tools
 			Assert.Equal(BitConverter.GetBytes(2).Concat(new byte[] { 7, 8 }).Concat(BitConverter.GetBytes(0)), read.ToArray());
 			stream.Close();
 			Assert.True(source.IsCancellationRequested);
+
+			var released = false;
+			IEnumerable<byte[]> Blocks()
+			{
+				try { yield return new byte[] { 1 }; yield return new byte[] { 2 }; }
+				finally { released = true; }
+			}
+			var partlyRead = new EnumerableByteArrayStream(Blocks(), new CancellationTokenSource());
+			partlyRead.ReadByte();
+			partlyRead.Close();
+			Assert.True(released);
 		}
 
 		[Fact]

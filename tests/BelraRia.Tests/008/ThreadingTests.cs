@@ -69,6 +69,8 @@ namespace BelraRia.Tests.Tools
 			Assert.Equal(3, collection.ItemsCount.ItemsCount);
 			collection.CompleteAdding();
 			Assert.Equal(new[] { new[] { 1, 2 }, new[] { 3 } }, collection.Consume().Select(b => b.ToArray()));
+			var timer = (Timer)typeof(TimeOutCollection<int>).GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(collection);
+			Assert.Throws<ObjectDisposedException>(() => timer.Change(0, 0));
 		}
 
 		[Fact]

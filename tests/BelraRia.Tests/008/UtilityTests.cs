@@ -61,6 +61,9 @@ namespace BelraRia.Tests.Tools
 			new ThrowingDisposable().DisposeSafe((d, e) => seen = e);
 			Assert.IsType<InvalidOperationException>(seen);
 			Assert.Equal(new DateTime(2020, 7, 1, 12, 0, 0, DateTimeKind.Utc), new DateTime(2020, 7, 1, 12, 0, 0).ConvertToUtcFromTimezone("UTC"));
+			// The UK zone keeps its summer hour; where its Windows id is unknown, it is at least not read as UTC.
+			var ukSummer = Record.Exception(() => Assert.Equal(new DateTime(2020, 7, 1, 11, 0, 0), new DateTime(2020, 7, 1, 12, 0, 0).ConvertToUtcFromTimezone("GMT Standard Time")));
+			Assert.True(ukSummer == null || ukSummer is TimeZoneNotFoundException, ukSummer?.Message);
 			Assert.Equal(typeof(VersionReader).Assembly.GetName().Version.ToString(), new VersionReader().GetVersion());
 
 			var detail = ExceptionSerializationHelper.SerializeToExceptionDetail<object, Exception>(new Payload { Name = "n" }, m => new Exception(m));
@@ -68,6 +71,7 @@ namespace BelraRia.Tests.Tools
 
 			Assert.Equal("Take<TSource>(count)", ReflectionHelper.GetSignature(typeof(Enumerable).GetMethod("Take"), true));
 			Assert.Equal("List<int>", ReflectionHelper.TypeName(typeof(List<int>)));
+			Assert.Equal("KeyCollection<int,string>", ReflectionHelper.TypeName(typeof(Dictionary<int, string>.KeyCollection)));
 			Assert.Contains(ReflectionHelper.GetPublicMethods(typeof(IList<int>)), m => m.Name == "GetEnumerator");
 		}
 
