@@ -126,10 +126,10 @@ namespace BelraRia.Tests.Dataflow
 			Assert.True(target.Started.Wait(5000));
 			buffer.Post(2);
 			buffer.Post(3);
-			var low = Task.Run(() => buffer.Post(4));
+			var low = Task.Factory.StartNew(() => buffer.Post(4), TaskCreationOptions.LongRunning);
 			Thread.Sleep(50);
 
-			Assert.True(Task.Run(() => buffer.Post(100)).Wait(2000));
+			Assert.True(Task.Factory.StartNew(() => buffer.Post(100), TaskCreationOptions.LongRunning).Wait(2000));
 			Assert.False(low.IsCompleted);
 			target.Gate.Set();
 
