@@ -298,8 +298,8 @@ namespace BelraRia.EDiscovery.Collectors.Common
 
             public bool NodeComplete()
             {
-                bool children = this.children.All(item => item.NodeComplete());
-                return complete && children;
+                bool childrenComplete = this.children.All(item => item.NodeComplete());
+                return complete && childrenComplete;
             }
 
             public void RemoveChild(DocumentFamilyTreeNode node)

@@ -76,8 +76,8 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
 
 
 
-            var relodeOffset = 0;
-            // Walks from dataFileDir up to the drive root; relodeOffset counts how many levels
+            var levelsUp = 0;
+            // Walks from dataFileDir up to the drive root; levelsUp counts how many levels
             // have been climbed.
             while (pathDataFile != null)
             {
@@ -97,7 +97,7 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
                     {
                         string originalPath =
                             string.Join(PathSeparator,
-                                probeFileParts.Take(partLength + relodeOffset));
+                                probeFileParts.Take(partLength + levelsUp));
 
 
 
@@ -119,7 +119,7 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
                             }
                         }
 
-                        string path = Path.Combine(probeFileParts.Skip(partLength).Take(relodeOffset).ToArray());
+                        string path = Path.Combine(probeFileParts.Skip(partLength).Take(levelsUp).ToArray());
 
                         string filePath = Path.Combine(pathDataFile.FullName, path);
 
@@ -127,7 +127,7 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
                     }
                 }
 
-                relodeOffset++;
+                levelsUp++;
                 pathDataFile = pathDataFile.Parent;
 
             }

@@ -37,7 +37,7 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
             {
                 throw new ArgumentException("maxRetry");
             }
-            int proceedAfter = 0;
+            int failedAttempts = 0;
 
             while (true)
             {
@@ -48,10 +48,10 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
                 }
                 catch (Exception ex)
                 {
-                    // proceedAfter counts failed attempts, so maxRetry is the total number of
+                    // Every failure is counted, so maxRetry is the total number of
                     // tries, not extra retries.
-                    proceedAfter++;
-                    Log.DebugFormat("{0} retry of \"{2}\" finished unsuccessfully with exception {1}", proceedAfter, ex, description);
+                    failedAttempts++;
+                    Log.DebugFormat("{0} retry of \"{2}\" finished unsuccessfully with exception {1}", failedAttempts, ex, description);
                     if (ex.InnerException != null)
                     {
                         Log.DebugFormat("Inner exception {0}",ex.InnerException);
@@ -68,7 +68,7 @@ namespace BelraRia.EDiscovery.Collectors.Common.LoadFiles
                         throw;
                     }
                     // The last failure is rethrown without waiting for the delay.
-                    if (proceedAfter == maxRetry)
+                    if (failedAttempts == maxRetry)
                     {
                         throw;
                     }
