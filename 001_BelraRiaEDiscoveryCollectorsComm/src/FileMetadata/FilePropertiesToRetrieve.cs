@@ -17,11 +17,11 @@ namespace BelraRia.EDiscovery.Collectors.Common.FileMetadata
 			this.filePropertiesToRetrieve = filePropertiesToRetrieve;
 		}
 
-		public bool RetrieveOriginalFolder => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Original Folder");
-		public bool RetrieveCreatedTimeStamp => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Created Timestamp");
-		public bool RetrieveModifiedTimeStamp => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Modified Timestamp");
-		public bool RetrieveAccessedTimeStamp => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Accessed Timestamp");
-		public bool RetrieveSize => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Size");
-		public bool RetrieveAttributes => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, "Retrieve Attributes");
+		public bool RetrieveOriginalFolder => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, CollectorHelper.RetrieveOriginalFolder);
+		public bool RetrieveCreatedTimeStamp => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, CollectorHelper.RetrieveCreatedTimeStamp);
+		public bool RetrieveModifiedTimeStamp => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, CollectorHelper.RetrieveModifiedTimeStamp);
+		public bool RetrieveAccessedTimeStamp => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, CollectorHelper.RetrieveAccessedTimeStamp);
+		public bool RetrieveSize => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, CollectorHelper.RetrieveSize);
+		public bool RetrieveAttributes => CollectorHelper.MetaDataNeeded(filePropertiesToRetrieve, CollectorHelper.RetrieveAttributes);
 	}
 }
