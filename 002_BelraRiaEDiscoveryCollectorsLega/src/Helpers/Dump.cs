@@ -48,7 +48,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Helpers
 			DumpResponse dump = new DumpResponse
 			{
 				Fields = response.Fields,
-				Records = response.Records.Select(r => new DumpRecordData { IsMatched = r.IsMatched, Values = (object[])r.GetAllRawValues() }).ToArray()
+				Records = response.Records.Select(r => new DumpRecordData { IsMatched = r.IsMatched, Values = r.GetAllRawValues() }).ToArray()
 			};
 
 			string output = SerializationHelper.SerializeToString<DumpResponse>(dump, false);
