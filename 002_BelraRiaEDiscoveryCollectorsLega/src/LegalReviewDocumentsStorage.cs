@@ -6,6 +6,7 @@ using System.Net.Http.Headers;
 using System.Web;
 using log4net;
 using BelraRia.EDiscovery.Collectors.Common.LoadFiles;
+using BelraRia.EDiscovery.Common.Constants;
 using BelraRia.EDiscovery.Common.Tools.SydaDor;
 using BelraRia.LargePaths;
 
@@ -47,7 +48,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
 
             //if document type sydador needs to retrieve all referenced images
             List<string> filesFromSource = new List<string> { storedPath };
-            if (mimeType == "application/zyxmltiff")
+            if (mimeType == MimeTypeDescriptor.BelraRiaDataXml)
             {
                 // Images are named relative to the source document's folder, so they are copied
                 // from there into the folder of the stored copy.
@@ -92,7 +93,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
 
             List<string> filesFromSource = new List<string> { storedPath };
 
-            if (mimeType == "application/zyxmltiff")//.zyxmltiff
+            if (mimeType == MimeTypeDescriptor.BelraRiaDataXml)//.zyxmltiff
             {
                 string[] itemImageNames = SydaDorHelper.GetImageFileNamesFromBelraRiaDataXml(()=> LargePathFile.OpenRead(storedPath));
 
