@@ -113,7 +113,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
             return filesFromSource.ToArray();
         }
 
-        private string DownloadFile(string fileUrl, string storedImagePath)
+        private string DownloadFile(string fileUrl, string destinationDirectory)
         {
             using (var webClient = new WebClient())
             {
@@ -135,7 +135,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview
                     var fileName = Path.GetFileName((cd.FileName ?? cd.FileNameStar)?.Trim('"'));
                     if (string.IsNullOrEmpty(fileName))
                         throw new InvalidDataException("Can't get a file name for url " + fileUrl);
-                    var path = Path.Combine(storedImagePath, fileName);
+                    var path = Path.Combine(destinationDirectory, fileName);
 
                     using (var destStr = LargePathFile.OpenWrite(path))
                     {
