@@ -56,7 +56,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
             return dialog.ShowDialog().GetValueOrDefault();
         }
 
-        private void OnQueryTextBoxMoulseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void OnQueryTextBoxMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             if (ViewModel.SelectedQuery == null)
             {

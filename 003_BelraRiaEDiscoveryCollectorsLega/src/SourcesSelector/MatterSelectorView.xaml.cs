@@ -59,7 +59,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
     /// <summary>
     /// Clicking the empty box opens the picker; once a matter is chosen, clicks do nothing.
     /// </summary>
-    private void OnMatterTextBoxMoulseLeftButtonUp(object sender, MouseButtonEventArgs e)
+    private void OnMatterTextBoxMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
     {
       if (ViewModel.SelectedMatter == null)
       {
