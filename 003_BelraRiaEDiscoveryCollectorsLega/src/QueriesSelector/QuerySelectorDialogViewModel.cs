@@ -20,7 +20,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
         private QuerySelectorItemViewModel currentQuery;
         private ICollectionView queriesSourceCollectionView;
         private string filterText;
-        private readonly Throttler filterThrottler = new Throttler(TimeSpan.FromMilliseconds(0));
+        private readonly Throttler filterThrottler = new Throttler(TimeSpan.Zero);
         private Visibility noQueriesFoundVisibility = Visibility.Hidden;
         private Visibility thereAreNoQueriesVisibility = Visibility.Hidden;
 

@@ -24,7 +24,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
     /// <summary>
     /// A zero delay is passed, so the filter refresh is not held back by a wait between keystrokes.
     /// </summary>
-    private readonly Throttler filterThrottler = new Throttler(TimeSpan.FromMilliseconds(0));
+    private readonly Throttler filterThrottler = new Throttler(TimeSpan.Zero);
 
     private Visibility noMattersFoundVisibility = Visibility.Hidden;
     private Visibility thereAreNoMattersVisibility = Visibility.Hidden;
