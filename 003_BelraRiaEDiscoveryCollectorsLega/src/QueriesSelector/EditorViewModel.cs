@@ -92,10 +92,10 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
             {
                 // Each selector is offered the queries already chosen by the other selectors, so
                 // one query is not picked twice; empty selections are left out.
-                var enabledQueries = new HashSet<string>(QuerySelectors.Except(new[] { queryVm }).Where(x => !string.IsNullOrEmpty(x.GetSelectedQuery())).Select(x => x.GetSelectedQuery()));
+                var otherSelectedQueries = new HashSet<string>(QuerySelectors.Except(new[] { queryVm }).Where(x => !string.IsNullOrEmpty(x.GetSelectedQuery())).Select(x => x.GetSelectedQuery()));
                 // This runs for every selector on every change, so the cost grows with the square
                 // of the number of selectors.
-                queryVm.UpdateSelectableItems(enabledQueries);
+                queryVm.UpdateSelectableItems(otherSelectedQueries);
             }
         }
 
@@ -116,8 +116,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
             {
                 Queries = queries,
             };
-            var result = QueryList.ToXml(container);
-            return result;
+            return QueryList.ToXml(container);
         }
 
         #endregion
@@ -160,9 +159,9 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
                 IsSingleMatter = possibleValues.Select(x => x.SourceUri + "\n" + x.MatterName).Distinct().Count() <= 1;
 
                 // Only user-picked selectors take the new list; predefined rows hold fixed text.
-                foreach (var fieldSelectorVm in QuerySelectors.OfType<QuerySelectorViewModel>())
+                foreach (var selectorVm in QuerySelectors.OfType<QuerySelectorViewModel>())
                 {
-                    fieldSelectorVm.AvailableQueries = possibleValues;
+                    selectorVm.AvailableQueries = possibleValues;
                 }
 
                 UpdateSelectableItems();
@@ -199,46 +198,44 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
             // picked is not replaced under the user.
             if (QuerySelectors.OfType<QuerySelectorViewModel>().Any(x => x.IsSelecting)) return;
 
-            var formFields = new List<QueryViewModelBase>();
+            var queryVms = new List<QueryViewModelBase>();
             if (!string.IsNullOrEmpty(newData))
             {
-                var query = QueryList.CreateFromXml(newData);
+                var queryList = QueryList.CreateFromXml(newData);
                 // Entries with blank query text are dropped.
-                var filters = query.Queries?.Where(x => !string.IsNullOrWhiteSpace(x.RawQuery))?.ToList();
-                if (filters != null && filters.Count > 0)
+                var storedQueries = queryList.Queries?.Where(x => !string.IsNullOrWhiteSpace(x.RawQuery))?.ToList();
+                if (storedQueries != null && storedQueries.Count > 0)
                 {
-                    foreach (var filter in filters)
+                    foreach (var storedQuery in storedQueries)
                     {
-                        QueryViewModelBase fieldVm = null;
-                        if (filter.IsUserSelected)
+                        QueryViewModelBase queryVm = null;
+                        if (storedQuery.IsUserSelected)
                         {
-                            var fvm = CreateSelectorVm();
+                            var selectorVm = CreateSelectorVm();
                             // The handler is detached while the stored query is set, so loading
                             // does not write Value back or raise change events.
-                            fvm.PropertyChanged -= OnSelectorPropertyChanged;
-                            fvm.SelectedQuery = filter.RawQuery;
-                            fvm.PropertyChanged += OnSelectorPropertyChanged;
-                            fieldVm = fvm;
+                            selectorVm.PropertyChanged -= OnSelectorPropertyChanged;
+                            selectorVm.SelectedQuery = storedQuery.RawQuery;
+                            selectorVm.PropertyChanged += OnSelectorPropertyChanged;
+                            queryVm = selectorVm;
                         }
                         else
                         {
-                            var pvm = new PredefinedQueryViewModel(filter.RawQuery);
-                            fieldVm = pvm;
+                            queryVm = new PredefinedQueryViewModel(storedQuery.RawQuery);
                         }
 
-                        formFields.Add(fieldVm);
+                        queryVms.Add(queryVm);
                     }
                 }
             }
 
             // At least one empty selector is always shown, also for empty or all-blank input.
-            if (formFields.Count == 0)
+            if (queryVms.Count == 0)
             {
-                var selectorVm = CreateSelectorVm();
-                formFields.Add(selectorVm);
+                queryVms.Add(CreateSelectorVm());
             }
 
-            QuerySelectors.SetItems(formFields);
+            QuerySelectors.SetItems(queryVms);
         }
 
         private void OnQuerySelectorsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -154,9 +154,9 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.QueriesSelector
         /// SavedName counts as empty. For example, the filter "Cust" matches the text
         /// "custodian:x". An empty filter keeps every query.
         /// </summary>
-        private bool FilterQueries(object obj)
+        private bool FilterQueries(object item)
         {
-            var query = (QuerySelectorItemViewModel)obj;
+            var query = (QuerySelectorItemViewModel)item;
             var filter = FilterText;
 
             if (string.IsNullOrEmpty(filter))

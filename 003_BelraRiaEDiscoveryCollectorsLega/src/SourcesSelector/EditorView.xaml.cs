@@ -87,10 +87,10 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
       {
         GotFocus -= OnGotFocus;
 
-        var ComboBox = UIUtilities.GetFirstDescendantOfType<ComboBox>(this);
-        if (ComboBox != null)
+        var comboBox = UIUtilities.GetFirstDescendantOfType<ComboBox>(this);
+        if (comboBox != null)
         {
-          ComboBox.Focus();
+          comboBox.Focus();
         }
       }
     }

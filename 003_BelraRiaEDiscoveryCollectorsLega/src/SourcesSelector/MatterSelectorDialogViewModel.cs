@@ -127,9 +127,9 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
     /// Keeps a matter whose name contains the filter, ignoring case, or whose ID starts with it;
     /// for example "12" keeps ID 1234 and any name containing "12". Null or empty filter keeps all.
     /// </summary>
-    private bool FilterMatters(object obj)
+    private bool FilterMatters(object item)
     {
-      MatterViewModel matter = (MatterViewModel)obj;
+      MatterViewModel matter = (MatterViewModel)item;
 
       string filter = FilterText;
       if (! string.IsNullOrEmpty(filter))

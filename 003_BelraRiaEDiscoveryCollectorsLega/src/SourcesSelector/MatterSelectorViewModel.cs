@@ -96,8 +96,7 @@ namespace BelraRia.EDiscovery.Collectors.LegalReview.Editor.SourcesSelector
       set
       {
         //Needed to restore value from deserialized settings
-        var matter = MattersSource.SingleOrDefault(x => x.Id == value);
-        SelectedMatter = matter;
+        SelectedMatter = MattersSource.SingleOrDefault(x => x.Id == value);
       }
     }
 
