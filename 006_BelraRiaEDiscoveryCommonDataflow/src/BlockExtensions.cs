@@ -20,7 +20,7 @@ namespace BelraRia.EDiscovery.Common.Dataflow
 			target.Completion.ContinueWith(t =>
 			{
 				if (t.IsFaulted)
-					source.Fault((Exception)t.Exception);
+					source.Fault(t.Exception);
 				else
 					source.Complete();
 			});
