@@ -43,7 +43,7 @@ namespace BelraRia.EDiscovery.Common.Dataflow
 			completionTasks.Add(task);
 		}
 
-		void PropagateMessages(object obj)
+		void PropagateMessages(object state)
 		{
 			while (true)
 			{
