@@ -188,17 +188,17 @@ namespace BelraRia.EDiscovery.Common.Contracts.Processing
         public void AddLocation(long id, LocationData data)
         {
             // Change collection
-            Dictionary<long, LocationData> dictionary = Locations.ToDictionary(d => d.Key, d => d.Value);
+            Dictionary<long, LocationData> locations = Locations.ToDictionary(d => d.Key, d => d.Value);
 
             // Check if there is no needed value
-            if (!dictionary.ContainsKey(id))
+            if (!locations.ContainsKey(id))
             {
                 // Add
-                dictionary[id] = data;
+                locations[id] = data;
             }
 
             // assign result
-            Locations = dictionary;
+            Locations = locations;
         }
     }
 }
