@@ -20,8 +20,8 @@ namespace BelraRia.EDiscovery.Common.Processing
             xRoot.EnsureHasName(ProcessDefinitionTag);
 
             var definition = new ProcessDefinition(
-              ProcessRules.Parse(xRoot.GetElement("ProcessRules")),
-              overrideConfiguration ?? ProcessorsConfiguration.Parse(xRoot.GetElement("ProcessorsConfiguration"))
+              ProcessRules.Parse(xRoot.GetElement(ProcessRules.ProcessRulesTag)),
+              overrideConfiguration ?? ProcessorsConfiguration.Parse(xRoot.GetElement(ProcessorsConfiguration.ProcessorsConfigurationTag))
             );
 
             xRoot.GetElement(KnownDocumentProcessingStepPatternsTag)

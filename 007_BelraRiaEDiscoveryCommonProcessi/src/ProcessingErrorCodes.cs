@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 
 namespace BelraRia.EDiscovery.Common.Processing
 {
@@ -44,7 +45,7 @@ namespace BelraRia.EDiscovery.Common.Processing
             {
                 return ErrorApplicationException;
             }
-            return 500;
+            return (int)HttpStatusCode.InternalServerError;
         }
 
         /// <summary>

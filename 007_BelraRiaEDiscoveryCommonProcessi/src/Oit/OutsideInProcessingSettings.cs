@@ -22,10 +22,10 @@ namespace BelraRia.EDiscovery.Common.Processing.Oit
 		/// </summary>
 		public static OutsideInProcessingSettings GetOutsideInSettings(DocumentMetaData metadata)
 		{
-			var oitVersion = metadata.Common.GetPropValue("doc_viewer_version", null);
+			var oitVersion = metadata.Common.GetPropValue(DocumentViewer.OitVersionKey, null);
 			// Default when doc_viewer_processing is absent.
 			var runInProc = true;
-			var processingValue = metadata.Common.GetPropValue("doc_viewer_processing", null);
+			var processingValue = metadata.Common.GetPropValue(DocumentViewer.OitProcessingType, null);
 
 			if (processingValue != null && !bool.TryParse(processingValue, out runInProc))
 				throw new System.ArgumentException("Property 'doc_viewer_processing' has unexpected value:'" +
