@@ -73,7 +73,7 @@ namespace BelraRia.EDiscovery.Common.Processing.SpaceMonitoring
 
     public bool JobHasEnoughSpace(ActionDataDTO action)
     {
-      return JobHasEnoughSpace(((ActionInfoDto)action).JobId);
+      return JobHasEnoughSpace(action.JobId);
     }
 
     public bool JobHasEnoughSpace(long jobId)
