@@ -152,7 +152,7 @@ namespace BelraRia.EDiscovery.Common.Processing
                         if (!outputPin.DocumentPattern.IsAny())
                         {
                             IParentLinkTreeNode<DocumentProcessingStepPattern> currentStepNext = new ParentLinkTreeNode<DocumentProcessingStepPattern>(new DocumentProcessingStepPattern(outputPin.DocumentPattern, processorId, outputPin.Name), currentNode);
-                            if (CheckDjvu(currentStepNext))
+                            if (RepeatsAncestor(currentStepNext))
                             {
                                 logger.Warn("Node has same (grand)parent " + currentStepNext.Value);
                                 return false;
@@ -170,7 +170,7 @@ namespace BelraRia.EDiscovery.Common.Processing
         /// True when the node's value equals any ancestor's value; path is built only for the
         /// warning log.
         /// </summary>
-        private bool CheckDjvu(IParentLinkTreeNode<DocumentProcessingStepPattern> node)
+        private bool RepeatsAncestor(IParentLinkTreeNode<DocumentProcessingStepPattern> node)
         {
             string path = node.Value.ToString();
             var parent = node.Parent;

@@ -24,9 +24,9 @@ namespace BelraRia.EDiscovery.Common.Processing.MetaData
 				o.GetType().GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(System.Collections.Generic.ICollection<>));
 		}
 
-		private IEnumerable<string> GetValues(IEnumerable obj, IEnumerable<string> path)
+		private IEnumerable<string> GetValues(IEnumerable items, IEnumerable<string> path)
 		{
-			foreach (var source in obj)
+			foreach (var source in items)
 				if (source != null)
 					yield return GetValue(source, path);
 		}

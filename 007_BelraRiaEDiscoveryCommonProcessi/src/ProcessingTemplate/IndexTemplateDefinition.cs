@@ -28,9 +28,9 @@ namespace BelraRia.EDiscovery.Common.Processing.ProcessingTemplate
 
       // Every template is checked before building the dictionary so the error names the missing
       // attribute.
-      foreach (var xx in xIndexTemplates)
+      foreach (var xIndexTemplate in xIndexTemplates)
       {
-        if (xx.GetAttribute("indexerName") == null)
+        if (xIndexTemplate.GetAttribute("indexerName") == null)
         {
           throw new Exception("Required attribute 'indexerName' is missing.");
         }
@@ -45,9 +45,9 @@ namespace BelraRia.EDiscovery.Common.Processing.ProcessingTemplate
       // array.
       templateDefinition.MetadataFields = xMetadataFields != null ? xMetadataFields.Value.SplitRemoveEmpty("|").ToArray() : new string[0];
 
-      var buf = xmlTemplate.XPathSelectElement("//MetadataExtraProperties");
+      var xMetadataExtraProperties = xmlTemplate.XPathSelectElement("//MetadataExtraProperties");
       // Stays null when the element is absent, unlike MetadataFields.
-      templateDefinition.MetadataExtraProperties = buf != null ? ExtraSettings.Parse(buf.Value) : null;
+      templateDefinition.MetadataExtraProperties = xMetadataExtraProperties != null ? ExtraSettings.Parse(xMetadataExtraProperties.Value) : null;
       return templateDefinition;
     }
 
