@@ -27,7 +27,7 @@ namespace BelraRia.EDiscovery.Common.Tools
         /// Matches at the last backslash that has no later backslash after it, so "a\b\c.msg"
         /// yields "c.msg".
         /// </summary>
-        private static readonly Regex Rename = new Regex(@"(?!\\.+\\)(?:\\(?<name>.+))", RegexOptions.Compiled);
+        private static readonly Regex FileNameRegex = new Regex(@"(?!\\.+\\)(?:\\(?<name>.+))", RegexOptions.Compiled);
 
         public static string GetOriginalMimeTypeFromExtractionMimeTypes(string extractionMimeTypes)
         {
@@ -152,14 +152,14 @@ namespace BelraRia.EDiscovery.Common.Tools
 
         public static string GetFileName(string nextSource)
         {
-            var families = Rename.Match(nextSource);
-            if (!families.Success)
+            var match = FileNameRegex.Match(nextSource);
+            if (!match.Success)
             {
                 // With no backslash, the whole source is taken as the file name.
                 return nextSource;
             }
 
-            return families.Groups["name"].Value;
+            return match.Groups["name"].Value;
         }
 
 

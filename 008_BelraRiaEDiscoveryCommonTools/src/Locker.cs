@@ -22,11 +22,11 @@ namespace BelraRia.EDiscovery.Common.Tools
 			{
 				foreach (var lockObject in lockObjects)
 				{
-					bool lockAcquired1 = false;
+					bool lockTaken = false;
 					// The ref flag keeps the bookkeeping correct if TryEnter throws after
 					// acquiring.
-					Monitor.TryEnter(lockObject, timeout, ref lockAcquired1);
-					if (!lockAcquired1)
+					Monitor.TryEnter(lockObject, timeout, ref lockTaken);
+					if (!lockTaken)
 					{
 						throw exceptionProvider();
 					}

@@ -150,15 +150,15 @@ namespace BelraRia.EDiscovery.Common.Tools.Cache
             var item         = manager.CreateCacheItem(key, value);
             // The manager only learns of the item when the dictionary insert succeeds, so a lost
             // race leaves no ordering entry behind.
-            var removedValue = cache.TryAdd(key, new CacheHoldItem(item));
-            if (removedValue)
+            var added = cache.TryAdd(key, new CacheHoldItem(item));
+            if (added)
             {
                 manager.ItemAdded(item);
 
                 CheckOverflow();
             }
 
-            return removedValue;
+            return added;
         }
 
         public bool TryGetValue(TKey key, out TValue value)

@@ -108,18 +108,18 @@ namespace BelraRia.EDiscovery.Common.Tools.PathBrowsing
 		{
 			IList<string> serverInfo = new List<string>();
  
-			IntPtr bufPtr = (IntPtr.Zero), resumeHandle = (IntPtr.Zero);
+			IntPtr bufPtr = IntPtr.Zero;
 			int serverInfo100Size = Marshal.SizeOf(typeof(_SERVER_INFO_100));
 			int entriesRead;
 			int totalEntries;
-			int result2;
+			int resumeHandle;
  
 			try
 			{
 				// Level 100 picks _SERVER_INFO_100 entries, and -1 asks for all data in one
 				// buffer.
 				int result = NetServerEnum(null, 100, ref bufPtr, -1, out entriesRead, out totalEntries, serverType,
-				                           domain, out result2);
+				                           domain, out resumeHandle);
  
 				if (result == 0)
 				{

@@ -53,7 +53,7 @@ namespace BelraRia.EDiscovery.Common.Tools.SydaDor
 
 			// The dictionary is only created when the file has a field; otherwise every instance
 			// shares the one static empty dictionary.
-			var fieldElements = new Lazy<Dictionary<string, string>>();
+			var fieldValues = new Lazy<Dictionary<string, string>>();
 
 			var tiffEntries = new List<TiffFileEntry>();
 
@@ -80,10 +80,10 @@ namespace BelraRia.EDiscovery.Common.Tools.SydaDor
 				// or with empty children, uses its own text.
 				var value = string.Join(Environment.NewLine, field.Elements().Select(e => e.Value));
 				// Ids are lower-cased, and a repeated id keeps the last value.
-				fieldElements.Value[field.GetAttribute("id").Value.ToLowerInvariant()] = string.IsNullOrEmpty(value) ? field.Value : value;
+				fieldValues.Value[field.GetAttribute("id").Value.ToLowerInvariant()] = string.IsNullOrEmpty(value) ? field.Value : value;
 			}
 
-			return new ZyTiffData(tiffEntries.AsReadOnly(), fieldElements.IsValueCreated ? fieldElements.Value : empty);
+			return new ZyTiffData(tiffEntries.AsReadOnly(), fieldValues.IsValueCreated ? fieldValues.Value : empty);
 		}
 	}
 }
