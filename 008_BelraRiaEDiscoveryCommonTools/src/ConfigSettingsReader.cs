@@ -84,7 +84,7 @@ namespace BelraRia.EDiscovery.Common.Tools
 		{
 			// An add element without key or value throws NullReferenceException. A repeated key is
 			// overwritten, so the last one wins.
-			result[addElement.Attribute("key").Value.ToString()] = addElement.Attribute("value").Value.ToString();
+			result[addElement.Attribute("key").Value] = addElement.Attribute("value").Value;
 		}
 	}
 }

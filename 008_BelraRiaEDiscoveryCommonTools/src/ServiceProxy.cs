@@ -68,7 +68,7 @@ namespace BelraRia.EDiscovery.Common.Tools
 			// the entire service. We need to do this in another way.
 			foreach (var operation in factory.Endpoint.Contract.Operations)
 			{
-				var dataContractBehavior = operation.Behaviors.Find<DataContractSerializerOperationBehavior>() as DataContractSerializerOperationBehavior;
+				var dataContractBehavior = operation.Behaviors.Find<DataContractSerializerOperationBehavior>();
 				if (dataContractBehavior != null)
 				{
 					// Raised for every operation so large object graphs do not exceed the

@@ -49,8 +49,7 @@ namespace BelraRia.EDiscovery.Common.Tools.Xml
 					sb.Append("0x0" + Convert.ToInt32(ch).ToString("X") + ";");
 				}
 			}
-			string retVal = sb.ToString();
-			return retVal;
+			return sb.ToString();
 		}
 	}
 }
