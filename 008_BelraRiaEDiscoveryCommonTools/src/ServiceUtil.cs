@@ -24,16 +24,16 @@ namespace BelraRia.EDiscovery.Common.Tools
 					ClientCredentialType = HttpClientCredentialType.Windows
 				}
 			},
-			MaxReceivedMessageSize = 2147483647,
-			MaxBufferSize = 2147483647,
-			MaxBufferPoolSize = 2147483647,
+			MaxReceivedMessageSize = int.MaxValue,
+			MaxBufferSize = int.MaxValue,
+			MaxBufferPoolSize = int.MaxValue,
 			ReaderQuotas = new XmlDictionaryReaderQuotas
 			{
-				MaxDepth = 2147483647,
-				MaxArrayLength = 2147483647,
-				MaxBytesPerRead = 2147483647,
-				MaxStringContentLength = 2147483647,
-				MaxNameTableCharCount = 2147483647
+				MaxDepth = int.MaxValue,
+				MaxArrayLength = int.MaxValue,
+				MaxBytesPerRead = int.MaxValue,
+				MaxStringContentLength = int.MaxValue,
+				MaxNameTableCharCount = int.MaxValue
 			},
 			OpenTimeout = TimeSpan.FromMinutes(TimeoutInMinutes),
 			CloseTimeout = TimeSpan.FromMinutes(TimeoutInMinutes),
@@ -47,19 +47,19 @@ namespace BelraRia.EDiscovery.Common.Tools
 		/// </summary>
 		public static readonly Binding CustomClientBinding = new CustomBinding(new BinaryMessageEncodingBindingElement
 			{
-				MaxSessionSize = 2147483647,
+				MaxSessionSize = int.MaxValue,
 				ReaderQuotas = new XmlDictionaryReaderQuotas
 				{
-					MaxDepth = 2147483647,
-					MaxArrayLength = 2147483647,
-					MaxBytesPerRead = 2147483647,
-					MaxNameTableCharCount = 2147483647,
-					MaxStringContentLength = 2147483647
+					MaxDepth = int.MaxValue,
+					MaxArrayLength = int.MaxValue,
+					MaxBytesPerRead = int.MaxValue,
+					MaxNameTableCharCount = int.MaxValue,
+					MaxStringContentLength = int.MaxValue
 				}
 			},
 			new HttpTransportBindingElement
 			{
-				MaxReceivedMessageSize = 2147483647,
+				MaxReceivedMessageSize = int.MaxValue,
 				AuthenticationScheme = AuthenticationSchemes.Negotiate
 			})
 		{
@@ -75,19 +75,19 @@ namespace BelraRia.EDiscovery.Common.Tools
 		/// </summary>
 		public static readonly Binding SecureCustomClientBinding = new CustomBinding(new BinaryMessageEncodingBindingElement
 			{
-				MaxSessionSize = 2147483647,
+				MaxSessionSize = int.MaxValue,
 				ReaderQuotas = new XmlDictionaryReaderQuotas
 				{
-					MaxDepth = 2147483647,
-					MaxArrayLength = 2147483647,
-					MaxBytesPerRead = 2147483647,
-					MaxNameTableCharCount = 2147483647,
-					MaxStringContentLength = 2147483647
+					MaxDepth = int.MaxValue,
+					MaxArrayLength = int.MaxValue,
+					MaxBytesPerRead = int.MaxValue,
+					MaxNameTableCharCount = int.MaxValue,
+					MaxStringContentLength = int.MaxValue
 				}
 			},
 			new HttpsTransportBindingElement
 			{
-				MaxReceivedMessageSize = 2147483647,
+				MaxReceivedMessageSize = int.MaxValue,
 				AuthenticationScheme = AuthenticationSchemes.Negotiate,
 				ManualAddressing = false
 			})
@@ -106,19 +106,19 @@ namespace BelraRia.EDiscovery.Common.Tools
 			new WindowsStreamSecurityBindingElement(),
 			new BinaryMessageEncodingBindingElement
 			{
-				MaxSessionSize = 2147483647,
+				MaxSessionSize = int.MaxValue,
 				ReaderQuotas = new XmlDictionaryReaderQuotas
 				{
-					MaxDepth = 2147483647,
-					MaxArrayLength = 2147483647,
-					MaxBytesPerRead = 2147483647,
-					MaxNameTableCharCount = 2147483647,
-					MaxStringContentLength = 2147483647
+					MaxDepth = int.MaxValue,
+					MaxArrayLength = int.MaxValue,
+					MaxBytesPerRead = int.MaxValue,
+					MaxNameTableCharCount = int.MaxValue,
+					MaxStringContentLength = int.MaxValue
 				}
 			},
 			new TcpTransportBindingElement
 			{
-				MaxReceivedMessageSize = 2147483647
+				MaxReceivedMessageSize = int.MaxValue
 			})
 		{
 			OpenTimeout = TimeSpan.FromMinutes(TimeoutInMinutes),
