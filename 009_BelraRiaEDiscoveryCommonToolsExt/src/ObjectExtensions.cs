@@ -85,8 +85,8 @@ namespace BelraRia.EDiscovery.Common.Tools.Extensions
                 return (int)diff == 0;
             }
 
-            var type1 = ((object)obj1).GetType();
-            var type2 = ((object)obj2).GetType();
+            var type1 = obj1.GetType();
+            var type2 = obj2.GetType();
 
             //both values
             if (type1 != type2 && type1.IsValueType && type2.IsValueType)

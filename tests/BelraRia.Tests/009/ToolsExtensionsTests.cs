@@ -60,7 +60,7 @@ namespace BelraRia.Tests.ToolsExtensions
 		private class Holder
 		{
 			private readonly int secret = 42;
-			public int Secret2 => secret;
+			public int Secret => secret;
 		}
 
 		private class SubHolder : Holder
@@ -122,8 +122,6 @@ namespace BelraRia.Tests.ToolsExtensions
 			Assert.Equal(0, typeof(int).GetDefaultValue());
 			Assert.Null(typeof(string).GetDefaultValue());
 		}
-
-		// Slips
 
 		[Fact]
 		public void AddSpacesCamelHumpsKeepsLeadingWord()
