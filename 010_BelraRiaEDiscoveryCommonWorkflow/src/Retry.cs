@@ -163,8 +163,8 @@ namespace BelraRia.EDiscovery.Common.Workflow {
 			// Only the default RetryIfAny is switched to RetryIfAll, so an exclusion filter must
 			// hold for the whole inner-exception chain; an explicitly set None or RetryIfAll from
 			// the caller passes through unchanged.
-			var ro = retryOptions.TraverseInnerExceptions == DefaultRetryOptions.TraverseInnerExceptions ? RetryPredicateTraverseOptions.RetryIfAll : retryOptions.TraverseInnerExceptions;
-			retryOptions = Options(retryOptions.StartRetryDelay, retryOptions.MaxRetryDelay, retryOptions.Description, ro, retryOptions.Token, retryOptions.ThrowIfInTransaction);
+			var traverseOption = retryOptions.TraverseInnerExceptions == DefaultRetryOptions.TraverseInnerExceptions ? RetryPredicateTraverseOptions.RetryIfAll : retryOptions.TraverseInnerExceptions;
+			retryOptions = Options(retryOptions.StartRetryDelay, retryOptions.MaxRetryDelay, retryOptions.Description, traverseOption, retryOptions.Token, retryOptions.ThrowIfInTransaction);
 			RetryIfExpectedException<Exception, int>(action.ToFunction(), retryCount, TimeSpan.MaxValue, retryOptions.Token, retryOptions, attemptFailedAction, retryPredicate);
 		}
 

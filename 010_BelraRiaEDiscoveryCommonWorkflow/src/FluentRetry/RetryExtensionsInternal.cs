@@ -48,8 +48,6 @@ namespace BelraRia.EDiscovery.Common.Workflow.FluentRetry
         /// </summary>
         public static TSource WithRetryOnlyOnInternal<TException, TSource>(this TSource source, bool traverseInnerExceptions = true) where TException : Exception where TSource : IRetryConfigurationSetup<TSource>
         {
-            var sourceConfig = (IRetryConfigurationSetup<TSource>)source;
-
             var e = Expression.Parameter(typeof(Exception), "e");
             var i = Expression.Parameter(typeof(Int32), "i");
             var retryPredicate = Expression.Lambda<Func<Exception, int, Boolean>>(Expression.TypeIs(e, typeof(TException)), e, i);
@@ -59,7 +57,7 @@ namespace BelraRia.EDiscovery.Common.Workflow.FluentRetry
             // Uses WithExceptionOrAnyInnerException, so a match at any level allows a retry.
             return
                 ApplyRetryPredicateWithPossibleOptimization(
-                    sourceConfig,
+                    source,
                     retryPredicate,
                     retryPredicateCompiled,
                     traverseInnerExceptions ?

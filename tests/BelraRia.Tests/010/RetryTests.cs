@@ -103,8 +103,6 @@ namespace BelraRia.Tests.Workflow
 			Assert.Equal(1, calls);
 		}
 
-		// slips
-
 		[Fact]
 		public void ThrowIfInTransactionFalseIsKept()
 		{
