@@ -13,7 +13,7 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
         /// <summary>
         /// Converts family mode from ClientLibrary to the the contract one
         /// </summary>
-        /// <param name="modeDto">
+        /// <param name="mode">
         /// Family mode to convert
         /// </param>
         /// <returns>
@@ -22,11 +22,11 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
         /// <exception cref="ArgumentOutOfRangeException">
         /// If requested mode is unknown
         /// </exception>
-        public static ExpandFamilyModeDto ConvertFamilyModeToDto(ExpandFamilyMode modeDto)
+        public static ExpandFamilyModeDto ConvertFamilyModeToDto(ExpandFamilyMode mode)
         {
             // Each client enum value maps to its contract twin by name. A value added to
             // ExpandFamilyMode without a case here throws instead of reaching the service.
-            switch (modeDto)
+            switch (mode)
             {
                 case ExpandFamilyMode.None:
                     return ExpandFamilyModeDto.None;
@@ -39,7 +39,7 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
                 case ExpandFamilyMode.ToChildren:
                     return ExpandFamilyModeDto.ToChildren;
                 default:
-                    throw new ArgumentOutOfRangeException(nameof(modeDto), modeDto, "Enum value is not supported");
+                    throw new ArgumentOutOfRangeException(nameof(mode), mode, "Enum value is not supported");
             }
         }
 
@@ -78,10 +78,10 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
         private static object ConvertFromDto(object value)
         {
             // in replica of a multiple value field (i.e. MetadataObject[]), each value should be converted individually
-            var array = value as object[];
-            if (array != null)
+            var values = value as object[];
+            if (values != null)
             {
-                return array.Select(ConvertFromDto).ToArray();
+                return values.Select(ConvertFromDto).ToArray();
             }
 
             var fieldValueInfoDto = value as FieldValueInfoDto;
@@ -183,24 +183,24 @@ namespace BelraRia.EDiscovery.Review.API.ClientLibrary
             return new MatterInfo(dto.Id, dto.Name);
         }
 
-        public static GetQueriesRequestDto ConvertToDto(GetQueriesRequest obj)
+        public static GetQueriesRequestDto ConvertToDto(GetQueriesRequest request)
         {
-            if (obj == null)
+            if (request == null)
             {
                 return null;
             }
             // The GetQueriesRequest constructor never leaves MatterIds or AllowedDocumentFields
             // null, so the criteria sent are never null for a request built that way.
-            return new GetQueriesRequestDto(obj.MatterIds.ToList(), ConvertToDto(obj.AllowedDocumentFields));
+            return new GetQueriesRequestDto(request.MatterIds.ToList(), ConvertToDto(request.AllowedDocumentFields));
         }
 
-        private static FieldsCriteriaDto ConvertToDto(FieldsCriteria obj)
+        private static FieldsCriteriaDto ConvertToDto(FieldsCriteria criteria)
         {
-            if (obj == null)
+            if (criteria == null)
             {
                 return null;
             }
-            return new FieldsCriteriaDto(obj.IsStar, obj.FieldNames.ToList());
+            return new FieldsCriteriaDto(criteria.IsStar, criteria.FieldNames.ToList());
         }
 
         public static GetQueriesResponse ConvertFromDto(GetQueriesResponseDto dto)
