@@ -371,12 +371,11 @@ namespace BelraRia.LargePaths
 				unsafe
 				{
 					long fileTime = time.ToFileTimeUtc();
-					System.Runtime.InteropServices.ComTypes.FILETIME creationTime = new System.Runtime.InteropServices.ComTypes.FILETIME();
-					creationTime.dwLowDateTime = (int)fileTime;
-					creationTime.dwHighDateTime = (int)(fileTime >> 32);
-					// Only the last-access slot is set, even though the local variable is named
-					// creationTime.
-					if (!Kernel32.SetFileTime(handle, null, &creationTime, null)) throw WinIOError.GetException(Marshal.GetLastWin32Error(), path);
+					System.Runtime.InteropServices.ComTypes.FILETIME lastAccessTime = new System.Runtime.InteropServices.ComTypes.FILETIME();
+					lastAccessTime.dwLowDateTime = (int)fileTime;
+					lastAccessTime.dwHighDateTime = (int)(fileTime >> 32);
+					// Only the last-access slot is set.
+					if (!Kernel32.SetFileTime(handle, null, &lastAccessTime, null)) throw WinIOError.GetException(Marshal.GetLastWin32Error(), path);
 				}
 			}
 		}
@@ -403,11 +402,11 @@ namespace BelraRia.LargePaths
 				unsafe
 				{
 					long fileTime = time.ToFileTimeUtc();
-					System.Runtime.InteropServices.ComTypes.FILETIME creationTime = new System.Runtime.InteropServices.ComTypes.FILETIME();
-					creationTime.dwLowDateTime = (int)fileTime;
-					creationTime.dwHighDateTime = (int)(fileTime >> 32);
+					System.Runtime.InteropServices.ComTypes.FILETIME lastWriteTime = new System.Runtime.InteropServices.ComTypes.FILETIME();
+					lastWriteTime.dwLowDateTime = (int)fileTime;
+					lastWriteTime.dwHighDateTime = (int)(fileTime >> 32);
 					// Only the last-write slot is set.
-					if (!Kernel32.SetFileTime(handle, null, null, &creationTime)) throw WinIOError.GetException(Marshal.GetLastWin32Error(), path);
+					if (!Kernel32.SetFileTime(handle, null, null, &lastWriteTime)) throw WinIOError.GetException(Marshal.GetLastWin32Error(), path);
 				}
 			}
 		}

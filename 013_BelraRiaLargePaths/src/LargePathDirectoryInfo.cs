@@ -105,7 +105,7 @@ namespace BelraRia.LargePaths
 		// Gets the parent directory of a specified subdirectory.
 		public LargePathDirectoryInfo Parent { get { return LargePathDirectory.GetParent(this.FullName); } }
 		// Attributes
-		public FileAttributes attributes
+		public FileAttributes Attributes
 		{
 			get { return LargePathDirectory.GetAttributes(this.FullName); }
 			set { LargePathDirectory.SetAttributes(this.FullName, value); }

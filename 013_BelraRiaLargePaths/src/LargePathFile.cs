@@ -375,10 +375,10 @@ namespace BelraRia.LargePaths
 				unsafe
 				{
 					long fileTime = time.ToFileTimeUtc();
-					System.Runtime.InteropServices.ComTypes.FILETIME creationTime = new System.Runtime.InteropServices.ComTypes.FILETIME();
-					creationTime.dwLowDateTime = (int)fileTime;
-					creationTime.dwHighDateTime = (int)(fileTime >> 32);
-					if (!Kernel32.SetFileTime(stream.SafeFileHandle, null, &creationTime, null)) throw WinIOError.GetException(Marshal.GetLastWin32Error(), path);
+					System.Runtime.InteropServices.ComTypes.FILETIME lastAccessTime = new System.Runtime.InteropServices.ComTypes.FILETIME();
+					lastAccessTime.dwLowDateTime = (int)fileTime;
+					lastAccessTime.dwHighDateTime = (int)(fileTime >> 32);
+					if (!Kernel32.SetFileTime(stream.SafeFileHandle, null, &lastAccessTime, null)) throw WinIOError.GetException(Marshal.GetLastWin32Error(), path);
 				}
 			}
 		}
@@ -429,10 +429,10 @@ namespace BelraRia.LargePaths
 				unsafe
 				{
 					long fileTime = time.ToFileTimeUtc();
-					System.Runtime.InteropServices.ComTypes.FILETIME creationTime = new System.Runtime.InteropServices.ComTypes.FILETIME();
-					creationTime.dwLowDateTime = (int)fileTime;
-					creationTime.dwHighDateTime = (int)(fileTime >> 32);
-					if (!Kernel32.SetFileTime(stream.SafeFileHandle, null, null, &creationTime)) throw WinIOError.GetException(Marshal.GetLastWin32Error(), path);
+					System.Runtime.InteropServices.ComTypes.FILETIME lastWriteTime = new System.Runtime.InteropServices.ComTypes.FILETIME();
+					lastWriteTime.dwLowDateTime = (int)fileTime;
+					lastWriteTime.dwHighDateTime = (int)(fileTime >> 32);
+					if (!Kernel32.SetFileTime(stream.SafeFileHandle, null, null, &lastWriteTime)) throw WinIOError.GetException(Marshal.GetLastWin32Error(), path);
 				}
 			}
 		}
