@@ -19,7 +19,7 @@ namespace BelraRia.LargePaths
         {
             // The loop stops at a drive root so that "C:\\\" trims to "C:\" rather than "C:",
             // which would mean the current directory on that drive, and at the root "/", alone or prefixed.
-            while ((path.EndsWith(Path.DirectorySeparatorChar.ToString()) || path.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            while ((path.EndsWith(Path.DirectorySeparatorChar.ToString()) || path.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
                 && !path.EndsWith(@":\") && path != "/" && path != LongPathPrefix + "/")
             {
                 path = path.Substring(0, path.Length - 1);
