@@ -17,6 +17,7 @@ using BelraRia.EDiscovery.Processors.Interface.Exceptions;
 using BelraRia.EDiscovery.Review.API.ClientLibrary;
 using LegalReviewServer;
 using Xunit;
+using static BelraRia.Tests.LocalServer;
 
 namespace BelraRia.Tests.LegalReview
 {
@@ -26,8 +27,6 @@ namespace BelraRia.Tests.LegalReview
     /// </summary>
     public sealed class LegalReviewCollectorTests : IDisposable
     {
-        static readonly string SampleData = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ReviewServer).Assembly.CodeBase).LocalPath), "SampleData");
-
         // Matter 7: a family of three levels; 8: an Id field spelt "DocID" and two fields with one
         // index name; 12 and 2: a document 1 each; 9: a family a.eml > a1.txt, a2.txt > a2x.txt.
         static readonly string Matters = "<matters>"
@@ -71,15 +70,6 @@ namespace BelraRia.Tests.LegalReview
             return "<document id='" + id + "'" + (parent == 0 ? "" : " parent='" + parent + "'") + "><name>" + file + "</name>"
                 + "<extension>" + Path.GetExtension(file).TrimStart('.') + "</extension><mimetype>text/plain</mimetype><views mime='text/plain' file='" + file + "'/>"
                 + "<extractionpath>" + id.ToString("X2") + "</extractionpath><extractionpathmimetypes>text/plain</extractionpathmimetypes>" + values + "</document>";
-        }
-
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>

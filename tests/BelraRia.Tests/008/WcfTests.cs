@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
 using BelraRia.EDiscovery.Common.Tools;
@@ -41,11 +39,7 @@ namespace BelraRia.Tests.Tools
 
 		public EchoHost()
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			Url = $"http://127.0.0.1:{port}/echo";
+			Url = $"http://127.0.0.1:{LocalServer.FreePort()}/echo";
 			Host = new ServiceHost(new EchoService(), new Uri(Url));
 			Host.AddServiceEndpoint(typeof(IEchoService), new BasicHttpBinding(), "");
 			Host.Description.Behaviors.Add(new ErrorServiceBehavior());

@@ -3,29 +3,18 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using BelraRia.EDiscovery.Review.API.ClientLibrary;
 using BelraRia.EDiscovery.Review.API.Contracts.V1;
 using LegalReviewServer;
 using Xunit;
+using static BelraRia.Tests.LocalServer;
 using Record = BelraRia.EDiscovery.Review.API.ClientLibrary.Record;
 
 namespace BelraRia.Tests.ReviewClient
 {
     public class LegalReviewClientTests
     {
-        static readonly string SampleData = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ReviewServer).Assembly.CodeBase).LocalPath), "SampleData");
-
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         static Record[] ReadAll(ILegalReviewClient client, long matterId, string query, ExpandFamilyMode mode, string[] fields)
         {
             long snapshotId = client.GetSnapshot(matterId, query, mode).SnapshotId;
